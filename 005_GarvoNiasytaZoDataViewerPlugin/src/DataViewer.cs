@@ -1,0 +1,77 @@
+using System;
+using System.Windows;
+using System.Windows.Interop;
+using System.Configuration;
+using System.Windows.Controls;
+using GarvoNia.sytaZo.Plugin;
+using GarvoNia.Chassis;
+using GarvoNia.sytaZo.DataViewerPlugin.Properties;
+using Brush = System.Windows.Media.Brush;
+using Color = System.Windows.Media.Color;
+using Brushes = System.Windows.Media.Brushes;
+using System.Windows.Media.Imaging;
+
+namespace GarvoNia.sytaZo.DataViewerPlugin
+{
+    public class DataViewer : IPluginWPF
+    {
+        #region Variables
+
+        ChassisBase _chassis;
+        UserControl _control;
+
+        #endregion
+
+        #region Properties
+
+        public ChassisBase Chassis
+        {
+            get { return _chassis; }
+            set { _chassis = value; }
+        }
+
+        public string Name
+        {
+            get { return Resources.DataViewerPluginName; }
+        }
+
+        public string Description
+        {
+            get { return Resources.DataViewerPluginDescription; }
+        }        
+
+        public bool IsCompatible(ChassisBase chassis)
+        {
+            var flag = false;
+            // Only an sytaZo chassis can host this plugin; any other chassis type, or null,
+            // returns false.
+            if (chassis is ChassissytaZo)
+                flag = true;
+            return flag;
+        }
+
+        /// <summary>
+        /// The control is built once and cached, so settings passed on later calls are ignored and
+        /// the same instance is returned.
+        /// </summary>
+        public UserControl CreateUI(ApplicationSettingsBase settings)
+        {
+            if(_control==null)
+                _control = new DataViewerControl(settings);
+            return _control;
+        }
+
+        public System.Windows.Media.ImageSource ImageSource
+        {
+            get 
+            { 
+                //Convert Bitmap to ImageSource object
+                System.Drawing.Bitmap bit = new System.Drawing.Bitmap(Resources.CC_GUI_dataviewer);
+                // A new bitmap is converted on every get, so callers may want to keep the result.
+                return Imaging.CreateBitmapSourceFromHBitmap(bit.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            }
+        }
+
+        #endregion
+    }
+}
