@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Runtime.InteropServices;
 
 namespace GarvoNia.Common
@@ -78,7 +78,8 @@ namespace GarvoNia.Common
 			ShortWithSuffix,	// "SHORT" -> "PSI G ", "kPa A", etc
 			LongWithSuffix,		// "LONG"  -> "Pounds per Square Inch Gauge G..."
 			ShortLongWithSuffix,	// "SHORT LONG" ->  "PSI Pounds per Square Inch Gauge...G"
-			LongShortWithSuffix		// "LONG SHORT" ->  "Pounds per Square Inch Gauge... PSI G"
+			LongShortWithSuffix,		// "LONG SHORT" ->  "Pounds per Square Inch Gauge... PSI G"
+			UnitNameOnly		// "PSI", "°C", etc, never a suffix
 		};
 
 		/// <summary>
@@ -141,8 +142,13 @@ namespace GarvoNia.Common
 			uA           = 48,
 			Rankine      = 49,
 			Switch_Test  = 50,
+			PSIG         = 51,
+			psia         = 52,
+			hPa          = 53,
+			OnOff        = 54,
+			Boolean      = OnOff,
 			// Non-predefined types
-			PredefinedUnitsEnd=51
+			PredefinedUnitsEnd=55
 		};
 
 		// In order to sort through these better, the entry list has an extra parameter which is the mask bit.
@@ -227,7 +233,11 @@ namespace GarvoNia.Common
 			new UnitEntry(1.0,		           "\u0086",                  Units.Ohm,       TYPE.Other,       false, UNITBIT_Ohm ),
 			new UnitEntry(0.0001,     "k\u0086",                 Units.kOhm,      TYPE.Other,       false, UNITBIT_Unknown ),
             new UnitEntry(1.0 / 1000000.0,  "uA",                 Units.uA,        TYPE.Other,       false, UNITBIT_uA ),
-            new UnitEntry(1.0,              "R",                  Units.Rankine,   TYPE.Temperature, false, UNITBIT_Rankine )
+            new UnitEntry(1.0,              "R",                  Units.Rankine,   TYPE.Temperature, false, UNITBIT_Rankine ),
+            new UnitEntry(1.0,              "PSIG",               Units.PSIG,      TYPE.Pressure,    false, UNITBIT_Unknown ),
+            new UnitEntry(1.0,              "psia",               Units.psia,      TYPE.Pressure,    false, UNITBIT_Unknown ),
+            new UnitEntry(68.948,           "hPa",                Units.hPa,       TYPE.Pressure,    false, UNITBIT_Unknown ),
+            new UnitEntry(1.0,              "On/Off",             Units.OnOff,     TYPE.Other,       false, UNITBIT_Unknown )
 };
 
         /// <summary>
@@ -421,6 +431,7 @@ namespace GarvoNia.Common
 			{
 				case ToStringMode.Short:
 				case ToStringMode.ShortWithSuffix:
+				case ToStringMode.UnitNameOnly:
 					unitName = this.ShortName;
 					break;
 
@@ -663,6 +674,22 @@ namespace GarvoNia.Common
 
                 case Units.Switch_Test:
                     strUnitName = "Switch Test";
+                    break;
+
+                case Units.PSIG:
+                    strUnitName = "PSIG";
+                    break;
+
+                case Units.psia:
+                    strUnitName = "psia";
+                    break;
+
+                case Units.hPa:
+                    strUnitName = "hPa";
+                    break;
+
+                case Units.OnOff:
+                    strUnitName = "On/Off";
                     break;
 
                 default:

@@ -93,6 +93,9 @@ namespace GarvoNia.Common
             SavingData,
             Program,
             Reset,
+            // Names the firmware update form uses for the same operations
+            Write = Program,
+            Save = SavingData,
         }
 
         public enum FirmwareUpdateState
@@ -103,7 +106,15 @@ namespace GarvoNia.Common
             Progress,
             Finish,
             FinishUpdateProcess,
-            Failed
+            Failed,
+            // Progress of one part, told apart by ModuleNumber, and its restart
+            UpdateChassis,
+            UpdateModule,
+            Rebooting,
+            // Names the firmware update form uses for the whole process
+            Starting = StartUpdateProcess,
+            UpdateComplete = FinishUpdateProcess,
+            UpdateCancelled = Failed,
         }
 
 		/// <summary>

@@ -64,6 +64,8 @@ namespace GarvoNia.Common.Util
 			LPC2458 = 1039,
 			LPC2478 = 1040,
 			LPC2361 = 1041,
+			// The chassis' processor, as the factory utilities name it
+			ARM = LPC2148,
 		};
         /// <summary>
         /// Cdecl must match the DLL's callback convention, or the stack is corrupted when a
@@ -107,6 +109,7 @@ namespace GarvoNia.Common.Util
         {
             FM_RESET = 0,		    // reset device normally
             FM_EXECUTE = 1,	        // jump to entry point
+            RAM = FM_EXECUTE,       // run the image loaded at a RAM address
         };
 
 		public enum Result

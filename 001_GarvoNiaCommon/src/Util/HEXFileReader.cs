@@ -221,7 +221,7 @@ namespace GarvoNia.Common.Util
                                     {
                                         // Fills a forward gap with 0xFF. A backward jump only
                                         // moves the write position, and later data overwrites.
-                                        for(int i=_currentAddress-_baseAddress;i<Math.Min(_baseAddress-_segmentAddress+record.address,_bytes.Length);i++) {
+                                        for(int i=_currentAddress-_baseAddress;i<Math.Min(_segmentAddress+record.address-_baseAddress,_bytes.Length);i++) {
                                             _bytes[i] = 0xff;
                                         }
                                     }
