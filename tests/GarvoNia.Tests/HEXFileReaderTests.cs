@@ -6,29 +6,17 @@ namespace GarvoNia.Tests
 {
     public class HEXFileReaderTests
     {
-        static string Record(int address, int type, params byte[] data)
-        {
-            int sum = data.Length + (address >> 8) + (address & 0xFF) + type;
-            string text = string.Format(":{0:X2}{1:X4}{2:X2}", data.Length, address, type);
-            foreach (byte b in data)
-            {
-                text += b.ToString("X2");
-                sum += b;
-            }
-            return text + ((byte)(-sum)).ToString("X2");
-        }
-
         [Fact]
         public void ReadsAnIntelHexFileAndFillsGapsWithFF()
         {
             string path = Path.GetTempFileName();
             File.WriteAllLines(path, new[]
             {
-                Record(0, 4, 0x00, 0x01),                       // upper address 0x0001xxxx
-                Record(0x0100, 0, 0x52, 0x30, 0x38, 0x00),      // "R08" at 0x10100
-                Record(0x0108, 0, 0xAA, 0xBB),                  // a gap of four bytes before it
-                Record(0, 5, 0x00, 0x01, 0x01, 0x00),           // start address
-                Record(0, 1),
+                IntelHex.Record(0, 4, 0x00, 0x01),                       // upper address 0x0001xxxx
+                IntelHex.Record(0x0100, 0, 0x52, 0x30, 0x38, 0x00),      // "R08" at 0x10100
+                IntelHex.Record(0x0108, 0, 0xAA, 0xBB),                  // a gap of four bytes before it
+                IntelHex.Record(0, 5, 0x00, 0x01, 0x01, 0x00),           // start address
+                IntelHex.Record(0, 1),
             });
             try
             {

@@ -539,7 +539,7 @@ namespace GarvoNia.Common.Communication
         }
 
         /// <summary>
-        /// Returns 0 on timeout, which cannot be told apart from a received 0 byte.
+        /// Throws TimeoutException when no byte arrives within ReadTimeout, as the serial port does.
         /// </summary>
         public override byte ReadByte()
         {
@@ -559,6 +559,8 @@ namespace GarvoNia.Common.Communication
                 if (!foundOne)
                     System.Threading.Thread.Sleep(5);
             }
+            if (!foundOne)
+                throw new TimeoutException(String.Format("{0} ReadByte timeout", PortName));
             return result;
         }
 
@@ -683,8 +685,8 @@ namespace GarvoNia.Common.Communication
             {
                 try
                 {
-                    // ReadByte returns 0 on timeout rather than throwing, so this loop keeps
-                    // running until the escape and terminator bytes arrive.
+                    // Runs until the escape and terminator bytes arrive; a silent peer ends it
+                    // through ReadByte's TimeoutException.
                     while (!gotTerminator)
                     {
                         byte aByte = ReadByte();
@@ -716,6 +718,8 @@ namespace GarvoNia.Common.Communication
                 }
                 catch (TimeoutException )
                 {
+                    // An incomplete frame is no frame, as on the serial port.
+                    bytes.Clear();
                 }
                 finally
                 {

@@ -1,0 +1,266 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO.Ports;
+using System.Text.RegularExpressions;
+using System.Threading;
+
+namespace GarvoNia.Chassis.Common
+{
+    /// <summary>
+    /// Finds chassis on the serial ports and simulated ones on TCP ports 3210 to 3213 of this
+    /// machine, on a background thread, and keeps one object per unit. A scan pass reports
+    /// Started and Scanning, then for each unit found Added, Changed and ScanOkay, Error for each
+    /// port where none answered (and EventOut for a unit seen there before), and Complete; a pass
+    /// stopped early ends with Initialized instead. Events come from the scanning thread.
+    /// </summary>
+    public class ChassisManager
+    {
+        public enum ScanStatus
+        {
+            Initialized,
+            Started,
+            Scanning,
+            ScanOkay,
+            Error,
+            Complete,
+        }
+
+        public class ScanStatusEventArgs : EventArgs
+        {
+            public ScanStatusEventArgs(ScanStatus status, string text)
+            {
+                Status = status;
+                Text = text;
+            }
+
+            public ScanStatus Status { get; private set; }
+
+            /// <summary>
+            /// The port (ChassisBase.PortName) for ScanOkay and Error.
+            /// </summary>
+            public string Text { get; private set; }
+        }
+
+        public delegate void ScanStatusEventHandler(object sender, ScanStatusEventArgs e);
+
+        public class ChassisEventArgs : EventArgs
+        {
+            public enum ChassisEvent
+            {
+                Added,
+                Changed,
+                Removed,
+                EventOut,
+            }
+
+            public ChassisEventArgs(ChassisEvent chassisEvent, ChassisBase chassis)
+            {
+                Event = chassisEvent;
+                Chassis = chassis;
+            }
+
+            public ChassisEvent Event { get; private set; }
+
+            public ChassisBase Chassis { get; private set; }
+        }
+
+        public delegate void ChassisEventHandler(object sender, ChassisEventArgs e);
+
+        public event ScanStatusEventHandler ScanEvent;
+        public event ChassisEventHandler ChassisEvent;
+
+        private const int kTcpPortCount = 4;
+
+        private readonly object _sync = new object();
+        private readonly List<Type> _scanFilter = new List<Type>();
+        private readonly List<ChassisBase> _units = new List<ChassisBase>();
+        private Thread _scanThread;
+        private volatile bool _stop;
+        private volatile bool _restart;
+        private volatile bool _scanning;
+
+        public ChassisManager()
+        {
+        }
+
+        /// <summary>
+        /// The chassis classes a scan tries on each port; each takes the port name ("COMn" or
+        /// "TCPn") in its constructor.
+        /// </summary>
+        public List<Type> ScanFilter
+        {
+            get { return _scanFilter; }
+        }
+
+        public bool IsScanning
+        {
+            get { return _scanning; }
+        }
+
+        /// <summary>
+        /// Starts a scan pass, or restarts the one running; returns at once.
+        /// </summary>
+        public void StartBackgroundScan()
+        {
+            lock (_sync)
+            {
+                _scanning = true;
+                if (_scanThread != null)
+                {
+                    _restart = true;
+                    _stop = true;
+                    return;
+                }
+                _scanThread = new Thread(ScanThread);
+                _scanThread.IsBackground = true;
+                _scanThread.Name = "Chassis scan";
+                _scanThread.Start();
+            }
+        }
+
+        /// <summary>
+        /// Asks the running pass to stop after the port it is on; does not wait for it.
+        /// </summary>
+        public void StopBackgroundScan()
+        {
+            lock (_sync)
+            {
+                _restart = false;
+                _stop = true;
+            }
+        }
+
+        /// <summary>
+        /// Runs passes until no restart is asked for, also while the last pass' end is reported.
+        /// </summary>
+        private void ScanThread()
+        {
+            while (true)
+            {
+                lock (_sync)
+                {
+                    _stop = false;
+                    _restart = false;
+                }
+                bool completed = ScanPass();
+                lock (_sync)
+                {
+                    if (_restart)
+                        continue;
+                    _scanning = false;
+                }
+                OnScanEvent(completed ? ScanStatus.Complete : ScanStatus.Initialized, string.Empty);
+                lock (_sync)
+                {
+                    if (!_restart)
+                    {
+                        _scanThread = null;
+                        return;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// "COMn" serial ports in number order, then the simulator's TCP ports.
+        /// </summary>
+        private static List<string> PortNames()
+        {
+            List<int> serial = new List<int>();
+            foreach (string name in SerialPort.GetPortNames())
+            {
+                Match match = Regex.Match(name, @"^COM(\d+)$", RegexOptions.IgnoreCase);
+                if (match.Success)
+                    serial.Add(int.Parse(match.Groups[1].Value));
+            }
+            serial.Sort();
+            List<string> names = serial.ConvertAll(n => "COM" + n);
+            for (int i = 0; i < kTcpPortCount; i++)
+                names.Add("TCP" + (sytaZoProtocol.SimulatorPort + i));
+            return names;
+        }
+
+        /// <summary>
+        /// One pass over the ports; false when it was stopped.
+        /// </summary>
+        private bool ScanPass()
+        {
+            OnScanEvent(ScanStatus.Started, string.Empty);
+            OnScanEvent(ScanStatus.Scanning, string.Empty);
+            foreach (string portName in PortNames())
+            {
+                if (_stop)
+                    return false;
+                ChassisBase known;
+                lock (_sync)
+                    known = _units.Find(c => c.GetPortName() == portName);
+
+                ChassisBase found = null;
+                foreach (Type type in _scanFilter.ToArray())
+                {
+                    ChassisBase candidate = (known != null && known.GetType() == type) ? known : (ChassisBase)Activator.CreateInstance(type, portName);
+                    if (candidate.Identify())
+                    {
+                        found = candidate;
+                        break;
+                    }
+                }
+
+                if (found == null)
+                {
+                    if (known != null)
+                    {
+                        lock (_sync)
+                            _units.Remove(known);
+                        OnChassisEvent(ChassisEventArgs.ChassisEvent.EventOut, known);
+                    }
+                    OnScanEvent(ScanStatus.Error, known != null ? known.PortName : portName);
+                    continue;
+                }
+                if (found != known)
+                {
+                    lock (_sync)
+                    {
+                        _units.Remove(known);
+                        _units.Add(found);
+                    }
+                }
+                OnChassisEvent(ChassisEventArgs.ChassisEvent.Added, found);
+                OnChassisEvent(ChassisEventArgs.ChassisEvent.Changed, found);
+                OnScanEvent(ScanStatus.ScanOkay, found.PortName);
+            }
+            return true;
+        }
+
+        private void OnScanEvent(ScanStatus status, string text)
+        {
+            ScanStatusEventHandler handler = ScanEvent;
+            if (handler == null)
+                return;
+            try
+            {
+                handler(this, new ScanStatusEventArgs(status, text));
+            }
+            catch (Exception ex)
+            {
+                Trace.TraceError(string.Format("Scan event handler: {0}", ex.Message));
+            }
+        }
+
+        private void OnChassisEvent(ChassisEventArgs.ChassisEvent chassisEvent, ChassisBase chassis)
+        {
+            ChassisEventHandler handler = ChassisEvent;
+            if (handler == null)
+                return;
+            try
+            {
+                handler(this, new ChassisEventArgs(chassisEvent, chassis));
+            }
+            catch (Exception ex)
+            {
+                Trace.TraceError(string.Format("Chassis event handler: {0}", ex.Message));
+            }
+        }
+    }
+}
