@@ -207,6 +207,16 @@ namespace GarvoNia.Simulator
                         return OK(new byte[0]);
                     }
 
+                case sytaZoProtocol.Command.Reading:
+                    {
+                        SimulatedModule module = Module(slot);
+                        if (State != sytaZoProtocol.UnitState.Ready || module == null)
+                            return Refuse(sytaZoProtocol.Status.BadArguments);
+                        byte unit;
+                        float value = module.Read(reader.Byte(), out unit);
+                        return OK(writer.Float(value).Byte(unit).ToArray());
+                    }
+
                 case sytaZoProtocol.Command.SetTime:
                     ClockOffset = Helpers.ToDateTime(reader.Int()) - DateTime.Now;
                     return OK(new byte[0]);

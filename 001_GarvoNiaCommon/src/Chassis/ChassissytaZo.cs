@@ -173,7 +173,7 @@ namespace GarvoNia.Chassis
             }
         }
 
-        private byte[] Request(sytaZoProtocol.Command command, int slot, byte[] arguments)
+        internal byte[] Request(sytaZoProtocol.Command command, int slot, byte[] arguments)
         {
             return WithPort(port => sytaZoProtocol.Request(port, command, (byte)slot, arguments));
         }
@@ -526,9 +526,9 @@ namespace GarvoNia.Chassis
 
         /// <summary>
         /// Records a change to be written by UpdateGauge; setting the unit's own value back drops
-        /// the change.
+        /// the change. True when the pending changes changed.
         /// </summary>
-        internal void SetSetting(int slot, Prop prop, object value)
+        internal bool SetSetting(int slot, Prop prop, object value)
         {
             bool changed;
             lock (_sync)
@@ -552,6 +552,7 @@ namespace GarvoNia.Chassis
                 OnPropertyChanged(prop.ToString());
                 OnPropertyChanged("HasChanges");
             }
+            return changed;
         }
 
         private static bool SameValue(object a, object b)

@@ -43,6 +43,7 @@ namespace GarvoNia.Chassis.Common
             ShowMessage = 0x06,     // string title, string text
             Reset = 0x07,
             Text = 0x08,            // string: a raw ASCII command such as "RESET!"
+            Reading = 0x09,         // slot, byte quantity -> float value, byte quantity or Unit.Units
         }
 
         public enum Status : byte
@@ -362,11 +363,12 @@ namespace GarvoNia.Chassis.Common
             public string FirmwareVersion = string.Empty;
             public bool FirmwareCorrupt;
             public bool Enabled;
+            public float FullScale;     // PSI, pressure modules only
 
             public void Write(Writer w)
             {
                 w.Byte(Slot).Int(Type).Int(ProductId).String(Model).String(SerialNumber)
-                    .Int(FirmwareMajor).Int(FirmwareMinor).String(FirmwareVersion).Bool(FirmwareCorrupt).Bool(Enabled);
+                    .Int(FirmwareMajor).Int(FirmwareMinor).String(FirmwareVersion).Bool(FirmwareCorrupt).Bool(Enabled).Float(FullScale);
             }
 
             public static ModuleInfo Read(Reader r)
@@ -382,6 +384,7 @@ namespace GarvoNia.Chassis.Common
                 m.FirmwareVersion = r.String();
                 m.FirmwareCorrupt = r.Bool();
                 m.Enabled = r.Bool();
+                m.FullScale = r.Float();
                 return m;
             }
         }

@@ -4,7 +4,8 @@ using GarvoNia.Chassis.Common;
 namespace GarvoNia.Modules.sytaZoModules
 {
     /// <summary>
-    /// A barometric pressure module in the BARO slot.
+    /// A barometric pressure module in the BARO slot. It reads absolute pressure (psia), and its
+    /// UserOffset is in psia.
     /// </summary>
     public class ModuleBARO : ModulePressure
     {

@@ -1,6 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.Drawing;
 using GarvoNia.Chassis;
 using GarvoNia.Chassis.Common;
+using GarvoNia.Common;
 
 namespace GarvoNia.Modules.sytaZoModules
 {
@@ -36,6 +39,8 @@ namespace GarvoNia.Modules.sytaZoModules
         protected int _firmwareVersionMinor;
         protected bool _firmwareCorrupt;
         protected bool _enabled;
+        protected float _fullScale;
+        private List<Unit> _availableUnits;
 
         internal ModulesytaZo(ChassissytaZo chassis, sytaZoProtocol.ModuleInfo info)
         {
@@ -85,6 +90,7 @@ namespace GarvoNia.Modules.sytaZoModules
             _firmwareVersionMinor = info.FirmwareMinor;
             _firmwareCorrupt = info.FirmwareCorrupt;
             _enabled = info.Enabled;
+            _fullScale = info.FullScale;
         }
 
         public ChassissytaZo Chassis
@@ -110,9 +116,24 @@ namespace GarvoNia.Modules.sytaZoModules
             get { return _slotNumber; }
         }
 
+        /// <summary>
+        /// Whether the chassis uses the module; a module without the setting reports it with its
+        /// identity.
+        /// </summary>
         public bool Enabled
         {
-            get { return _enabled; }
+            get
+            {
+                try
+                {
+                    return Setting<bool>(Prop.ModuleEnabled);
+                }
+                catch (NotSupportedException)
+                {
+                    return _enabled;
+                }
+            }
+            set { Set(Prop.ModuleEnabled, value); }
         }
 
         public Image Image
@@ -144,5 +165,114 @@ namespace GarvoNia.Modules.sytaZoModules
         {
             get { return _firmwareCorrupt ? ModuleFirmwareState.Corrupt : ModuleFirmwareState.Valid; }
         }
+
+        #region Settings
+
+        /// <summary>
+        /// The module's pending or written value of a setting.
+        /// </summary>
+        protected T Setting<T>(Prop prop)
+        {
+            return _chassis.GetSetting<T>(_slotNumber, prop);
+        }
+
+        /// <summary>
+        /// The value the module works with now, ignoring pending changes.
+        /// </summary>
+        protected T WrittenSetting<T>(Prop prop)
+        {
+            return _chassis.GetWrittenSetting<T>(_slotNumber, prop);
+        }
+
+        /// <summary>
+        /// Records a change for the chassis' next UpdateGauge and tells the listeners.
+        /// </summary>
+        protected void Set(Prop prop, object value)
+        {
+            if (_chassis.SetSetting(_slotNumber, prop, value))
+                OnLANMEREX_PropertyChanged(prop, value);
+        }
+
+        public string MessageStore
+        {
+            get { return Setting<string>(Prop.MessageStore); }
+            set { Set(Prop.MessageStore, value); }
+        }
+
+        public DateTime CalibrationDate
+        {
+            get { return Setting<DateTime>(Prop.CalDate); }
+            set { Set(Prop.CalDate, value); }
+        }
+
+        public DateTime CalibrationDueDate
+        {
+            get { return Setting<DateTime>(Prop.CalDueDate); }
+            set { Set(Prop.CalDueDate, value); }
+        }
+
+        /// <summary>
+        /// The units the module can show, each with its bit in the module's enabled-units mask.
+        /// </summary>
+        protected virtual Unit[] UnitChoices()
+        {
+            return new Unit[0];
+        }
+
+        /// <summary>
+        /// The units the module can show. The same objects are returned every time, and
+        /// DefaultUnit and EnabledUnits hand out these objects too.
+        /// </summary>
+        public List<Unit> AvailableUnits
+        {
+            get
+            {
+                if (_availableUnits == null)
+                    _availableUnits = new List<Unit>(UnitChoices());
+                return _availableUnits;
+            }
+        }
+
+        /// <summary>
+        /// The available units the module is set to offer.
+        /// </summary>
+        public List<Unit> EnabledUnits
+        {
+            get
+            {
+                uint mask = Setting<uint>(Prop.EnabledUnits);
+                return AvailableUnits.FindAll(u => (u.BitmaskValue & mask) != 0);
+            }
+            set
+            {
+                uint mask = 0;
+                foreach (Unit unit in value)
+                    mask |= unit.BitmaskValue;
+                Set(Prop.EnabledUnits, mask);
+            }
+        }
+
+        /// <summary>
+        /// The unit the module shows first.
+        /// </summary>
+        public Unit DefaultUnit
+        {
+            get
+            {
+                Unit.Units units = (Unit.Units)Setting<int>(Prop.DefaultUnit);
+                return AvailableUnits.Find(u => u.Value == units) ?? new Unit(units);
+            }
+            set { Set(Prop.DefaultUnit, (int)value.Value); }
+        }
+
+        /// <summary>
+        /// Decimal places of the module's readings in a unit.
+        /// </summary>
+        public virtual int GetPrecision(Unit.Units unit)
+        {
+            return 2;
+        }
+
+        #endregion
     }
 }
