@@ -1,7 +1,10 @@
 // Stand-in for the sytaZo gauge: a chassis with lower, upper and BARO modules that keeps its
-// settings, passwords and clock in memory and answers sytaZoProtocol requests from that state.
+// settings, passwords, clock and recorded runs in memory and answers sytaZoProtocol requests from
+// that state. It starts with a few runs whose samples follow a rule, and records new ones from its
+// modules at the logging interval.
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using GarvoNia.Chassis;
 using GarvoNia.Chassis.Common;
 using GarvoNia.Common;
@@ -13,6 +16,13 @@ namespace GarvoNia.Simulator
     public class SimulatedChassis
     {
         private readonly object _sync = new object();
+
+        /// <summary>
+        /// Bytes of recording memory; every sample of a channel takes four.
+        /// </summary>
+        public const int MemorySize = 2 * 1024 * 1024;
+
+        private Timer _recordTimer;
 
         /// <summary>
         /// A unit whose serial number follows from its port, so units on different ports differ.
@@ -51,6 +61,38 @@ namespace GarvoNia.Simulator
             Settings[Prop.RunTagsEnabled] = false;
             Settings[Prop.RunTagListEnabled] = false;
             Settings[Prop.RunTagList] = new string[] { "Test A", "Test B", "", "", "", "", "", "", "", "" };
+
+            Runs = new List<SimulatedRun>();
+            DateTime now = DateTime.Now;
+            AddRun(now.AddDays(-2), "Leak test", 1000, 120);
+            AddRun(now.AddDays(-1), string.Empty, 500, 600);
+            AddRun(now.AddHours(-2), "Calibration check", 100, 1500);
+        }
+
+        /// <summary>
+        /// A finished run of points samples: the lower module follows a sine, the upper a cosine
+        /// and the BARO module drifts slowly.
+        /// </summary>
+        private void AddRun(DateTime start, string tag, int periodMs, int points)
+        {
+            SimulatedRun run = new SimulatedRun(start, tag, periodMs, RunChannels());
+            for (int i = 0; i < points; i++)
+                run.Record(Sample(Modules[0], 50 + 10 * Math.Sin(i / 8.0), i), Sample(Modules[1], 40 + 10 * Math.Cos(i / 8.0), i),
+                    (float)(14.6959 + 0.01 * Math.Sin(i / 50.0)));
+            Runs.Add(run);
+        }
+
+        private static float Sample(SimulatedModule module, double pressure, int i)
+        {
+            switch (module.Type)
+            {
+                case GarvoNia.Modules.Module.ModuleTypes.RTDModule:
+                    return (float)(20 + pressure / 10);
+                case GarvoNia.Modules.Module.ModuleTypes.MA20TCModule:
+                case GarvoNia.Modules.Module.ModuleTypes.TCModule:
+                    return (i / 20) % 2;
+            }
+            return (float)pressure;
         }
 
         public sytaZoProtocol.UnitState State { get; set; }
@@ -74,6 +116,27 @@ namespace GarvoNia.Simulator
         /// The unit's clock runs this far from the computer's.
         /// </summary>
         public TimeSpan ClockOffset { get; private set; }
+
+        /// <summary>
+        /// The recorded runs, oldest first.
+        /// </summary>
+        public List<SimulatedRun> Runs { get; private set; }
+
+        public bool Recording
+        {
+            get { return _recordTimer != null; }
+        }
+
+        public int FreeMemory
+        {
+            get
+            {
+                long used = 0;
+                foreach (SimulatedRun run in Runs)
+                    used += 4L * run.Points * run.Channels.Count;
+                return (int)Math.Max(0, MemorySize - used);
+            }
+        }
 
         public string MessageTitle { get; private set; }
         public string MessageText { get; private set; }
@@ -119,10 +182,156 @@ namespace GarvoNia.Simulator
             info.FirmwareMinor = FirmwareMinor;
             info.FirmwareVersion = string.Format("R08000{0}.{1:D2}", FirmwareMajor, FirmwareMinor);
             info.CPLDVersion = CPLDVersion;
+            info.FreeMemory = FreeMemory;
             info.AvailableScreens = AvailableScreens();
             foreach (SimulatedModule module in Modules)
                 info.Modules.Add(module.Info());
             return info;
+        }
+
+        /// <summary>
+        /// The channels a new run records: the two modules, then those of the enabled screens.
+        /// </summary>
+        private List<sytaZoProtocol.ChannelInfo> RunChannels()
+        {
+            int[] screens = (int[])Settings[Prop.ScreensEnabled];
+            List<sytaZoProtocol.ChannelInfo> channels = new List<sytaZoProtocol.ChannelInfo>();
+            channels.Add(ModuleChannel(Modules[0], 1));
+            channels.Add(ModuleChannel(Modules[1], 2));
+            if (Array.IndexOf(screens, (int)ChassissytaZo.ScreenID.Differential) >= 0)
+            {
+                sytaZoProtocol.ChannelInfo differential = ModuleChannel(Modules[0], 0);
+                differential.SensorType = (int)ChassissytaZo.SensorType.Differential;
+                channels.Add(differential);
+            }
+            if (Array.IndexOf(screens, (int)ChassissytaZo.ScreenID.Average) >= 0)
+            {
+                for (int position = 1; position <= 2; position++)
+                {
+                    sytaZoProtocol.ChannelInfo average = ModuleChannel(Modules[position - 1], position);
+                    average.SensorType = (int)ChassissytaZo.SensorType.Average;
+                    channels.Add(average);
+                }
+            }
+            if (Array.IndexOf(screens, (int)ChassissytaZo.ScreenID.BARO) >= 0)
+                channels.Add(ModuleChannel(Modules[2], 3));
+            return channels;
+        }
+
+        private static sytaZoProtocol.ChannelInfo ModuleChannel(SimulatedModule module, int position)
+        {
+            sytaZoProtocol.ChannelInfo channel = new sytaZoProtocol.ChannelInfo();
+            channel.Position = position;
+            channel.Model = module.Model;
+            channel.SerialNumber = module.SerialNumber;
+            channel.FirmwareVersion = module.Info().FirmwareVersion;
+            channel.MessageStore = (string)module.Settings[Prop.MessageStore];
+            channel.CalDue = (DateTime)module.Settings[Prop.CalDueDate];
+            Unit.Units[] units;
+            switch (module.Type)
+            {
+                case GarvoNia.Modules.Module.ModuleTypes.RTDModule:
+                    channel.SensorType = (int)ChassissytaZo.SensorType.Temperature;
+                    channel.BaseUnit = (int)Unit.Units.C;
+                    channel.Resolution = 0.01f;
+                    units = new[] { Unit.Units.C, Unit.Units.F, Unit.Units.K };
+                    break;
+                case GarvoNia.Modules.Module.ModuleTypes.MA20TCModule:
+                case GarvoNia.Modules.Module.ModuleTypes.TCModule:
+                    channel.SensorType = (int)ChassissytaZo.SensorType.OnOff;
+                    channel.BaseUnit = (int)Unit.Units.OnOff;
+                    channel.Resolution = 1f;
+                    units = new[] { Unit.Units.OnOff };
+                    break;
+                case GarvoNia.Modules.Module.ModuleTypes.BARO:
+                    channel.SensorType = (int)ChassissytaZo.SensorType.BarometricPressure;
+                    channel.BaseUnit = (int)Unit.Units.psia;
+                    channel.Resolution = module.FullScale / 100000f;
+                    units = new[] { Unit.Units.psia, Unit.Units.hPa, Unit.Units.mbar, Unit.Units.inHg, Unit.Units.mmHg, Unit.Units.kPa };
+                    break;
+                default:
+                    channel.SensorType = (int)ChassissytaZo.SensorType.GLD_1001;
+                    channel.BaseUnit = (int)Unit.Units.PSI;
+                    channel.Resolution = module.FullScale / 100000f;
+                    units = new[] { Unit.Units.PSI, Unit.Units.inH2O_4C, Unit.Units.kPa, Unit.Units.bar, Unit.Units.mbar, Unit.Units.inHg, Unit.Units.mmHg };
+                    break;
+            }
+            object value;
+            if (module.Settings.TryGetValue(Prop.UserSpan, out value))
+                channel.UserSpan = (float)value;
+            if (module.Settings.TryGetValue(Prop.UserOffset, out value))
+                channel.UserOffset = (float)value;
+            channel.AvailableUnits = Array.ConvertAll(units, u => (int)u);
+            int unit = (int)module.Settings[Prop.DefaultUnit];
+            channel.DefaultUnit = Array.IndexOf(channel.AvailableUnits, unit) >= 0 ? unit : channel.AvailableUnits[0];
+            return channel;
+        }
+
+        /// <summary>
+        /// A module's reading as its channel records it.
+        /// </summary>
+        private static float ChannelReading(SimulatedModule module)
+        {
+            byte unit;
+            if (module.Type == GarvoNia.Modules.Module.ModuleTypes.MA20TCModule || module.Type == GarvoNia.Modules.Module.ModuleTypes.TCModule)
+                return module.SwitchClosed ? 0f : 1f;
+            return module.Read(0, out unit);
+        }
+
+        private ChassissytaZo.RecordRequestResult RecordingStatus()
+        {
+            if (Recording)
+                return ChassissytaZo.RecordRequestResult.IsRecording | ChassissytaZo.RecordRequestResult.IsRecordingAvailableToDo;
+            if (FreeMemory < 4 * sytaZoProtocol.RecordedChannelCount((int[])Settings[Prop.ScreensEnabled]))
+                return ChassissytaZo.RecordRequestResult.MemoryFull;
+            return ChassissytaZo.RecordRequestResult.IsRecordingAvailableToDo;
+        }
+
+        /// <summary>
+        /// Starts a run recording the modules every logging interval.
+        /// </summary>
+        public ChassissytaZo.RecordRequestResult StartRecording(string tag)
+        {
+            lock (_sync)
+            {
+                ChassissytaZo.RecordRequestResult status = RecordingStatus();
+                if (State != sytaZoProtocol.UnitState.Ready)
+                    return ChassissytaZo.RecordRequestResult.Unknown;
+                if (status != ChassissytaZo.RecordRequestResult.IsRecordingAvailableToDo)
+                    return status & ~ChassissytaZo.RecordRequestResult.IsRecordingAvailableToDo;
+                int period = (int)((TimeSpan)Settings[Prop.LoggingInterval]).TotalMilliseconds;
+                SimulatedRun run = new SimulatedRun(Now, tag, period, RunChannels());
+                Runs.Add(run);
+                _recordTimer = new Timer(state => RecordSample(run), null, 0, period);
+                return ChassissytaZo.RecordRequestResult.IsRecording | ChassissytaZo.RecordRequestResult.IsRecordingAvailableToDo;
+            }
+        }
+
+        public ChassissytaZo.RecordRequestResult StopRecording()
+        {
+            lock (_sync)
+            {
+                if (!Recording)
+                    return 0;
+                _recordTimer.Dispose();
+                _recordTimer = null;
+                return ChassissytaZo.RecordRequestResult.IsRecordingAvailableToDo;
+            }
+        }
+
+        private void RecordSample(SimulatedRun run)
+        {
+            lock (_sync)
+            {
+                if (!Recording || Runs[Runs.Count - 1] != run)
+                    return;
+                if (FreeMemory < 4 * run.Channels.Count)
+                {
+                    StopRecording();
+                    return;
+                }
+                run.Record(ChannelReading(Modules[0]), ChannelReading(Modules[1]), ChannelReading(Modules[2]));
+            }
         }
 
         private Dictionary<Prop, object> SettingsOf(int slot)
@@ -216,6 +425,30 @@ namespace GarvoNia.Simulator
                         float value = module.Read(reader.Byte(), out unit);
                         return OK(writer.Float(value).Byte(unit).ToArray());
                     }
+
+                case sytaZoProtocol.Command.Status:
+                    return OK(writer.Int((int)RecordingStatus()).Int(Runs.Count).Bool((uint)Settings[Prop.ScreenLockPassword] != 0).Int(FreeMemory).ToArray());
+
+                case sytaZoProtocol.Command.RunHeader:
+                    return OK(Runs[reader.Int()].Header().ToArray());
+
+                case sytaZoProtocol.Command.RunData:
+                    {
+                        SimulatedRun run = Runs[reader.Int()];
+                        List<float> samples = run.Samples[reader.Int()];
+                        int first = reader.Int();
+                        int count = Math.Max(0, Math.Min(reader.Int(), run.Points - first));
+                        writer.Int(count);
+                        for (int i = 0; i < count; i++)
+                            writer.Float(samples[first + i]);
+                        return OK(writer.ToArray());
+                    }
+
+                case sytaZoProtocol.Command.StartRecording:
+                    return OK(writer.Int((int)StartRecording(reader.String())).ToArray());
+
+                case sytaZoProtocol.Command.StopRecording:
+                    return OK(writer.Int((int)StopRecording()).ToArray());
 
                 case sytaZoProtocol.Command.SetTime:
                     ClockOffset = Helpers.ToDateTime(reader.Int()) - DateTime.Now;

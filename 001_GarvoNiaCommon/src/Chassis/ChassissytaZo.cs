@@ -22,7 +22,8 @@ namespace GarvoNia.Chassis
     /// module slots). Setters only record a pending change: HasChanges turns true, the getters
     /// return the new value and the ...LastWritten getters the unit's. UpdateGauge writes the
     /// pending changes and ClearChanges drops them. While MonitorChassis is on, a background
-    /// thread polls the unit and raises ConnectionChanged(Disconnected) when it stops answering.
+    /// thread polls the unit, downloads its recorded runs and raises ConnectionChanged(Disconnected)
+    /// when it stops answering.
     /// </summary>
     public partial class ChassissytaZo : ChassisBase, IChassisModular
     {
@@ -274,6 +275,7 @@ namespace GarvoNia.Chassis
                     CloseLink();
                     return false;
                 }
+                ResetRuns(_info);
                 if (State == ChassisState.Connected)
                 {
                     if (readSettings)
@@ -390,7 +392,8 @@ namespace GarvoNia.Chassis
             int failures = 0;
             while (_monitor)
             {
-                Thread.Sleep(kMonitorPeriod);
+                if (!_downloadPending)
+                    Thread.Sleep(kMonitorPeriod);
                 CommBase port;
                 lock (_sync)
                     port = _port;
@@ -404,23 +407,6 @@ namespace GarvoNia.Chassis
                     if (CloseLink())
                         OnConnectionChanged(ConnectionState.Disconnected);
                 }
-            }
-        }
-
-        /// <summary>
-        /// One monitoring round; false when the unit did not answer.
-        /// </summary>
-        private bool Poll(CommBase port)
-        {
-            try
-            {
-                sytaZoProtocol.Request(port, sytaZoProtocol.Command.Ping, kSlotChassis);
-                return true;
-            }
-            catch (Exception ex)
-            {
-                Trace.TraceError(string.Format("{0} monitor: {1}", _portName, ex.Message));
-                return false;
             }
         }
 

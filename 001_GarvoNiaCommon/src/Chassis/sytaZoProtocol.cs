@@ -44,6 +44,11 @@ namespace GarvoNia.Chassis.Common
             Reset = 0x07,
             Text = 0x08,            // string: a raw ASCII command such as "RESET!"
             Reading = 0x09,         // slot, byte quantity -> float value, byte quantity or Unit.Units
+            Status = 0x0A,          // -> int RecordRequestResult flags, int runs, bool screen locked, int free memory
+            RunHeader = 0x0B,       // int run -> RunInfo
+            RunData = 0x0C,         // int run, int channel, int first, int count -> int n, n floats
+            StartRecording = 0x0D,  // string run tag -> int RecordRequestResult flags
+            StopRecording = 0x0E,   // -> int RecordRequestResult flags
         }
 
         public enum Status : byte
@@ -402,6 +407,7 @@ namespace GarvoNia.Chassis.Common
             public int FirmwareMinor;
             public string FirmwareVersion = string.Empty;
             public int CPLDVersion;
+            public int FreeMemory;      // bytes left for recording
             public int[] AvailableScreens = new int[0];
             public List<ModuleInfo> Modules = new List<ModuleInfo>();
 
@@ -409,7 +415,7 @@ namespace GarvoNia.Chassis.Common
             {
                 Writer w = new Writer();
                 w.Byte((byte)State).String(Model).String(SerialNumber).Int(ProductId).Int(FirmwareMajor).Int(FirmwareMinor)
-                    .String(FirmwareVersion).Int(CPLDVersion).Value(AvailableScreens).Byte((byte)Modules.Count);
+                    .String(FirmwareVersion).Int(CPLDVersion).Int(FreeMemory).Value(AvailableScreens).Byte((byte)Modules.Count);
                 foreach (ModuleInfo m in Modules)
                     m.Write(w);
                 return w.ToArray();
@@ -427,11 +433,118 @@ namespace GarvoNia.Chassis.Common
                 u.FirmwareMinor = r.Int();
                 u.FirmwareVersion = r.String();
                 u.CPLDVersion = r.Int();
+                u.FreeMemory = r.Int();
                 u.AvailableScreens = (int[])r.Value();
                 int count = r.Byte();
                 for (int i = 0; i < count; i++)
                     u.Modules.Add(ModuleInfo.Read(r));
                 return u;
+            }
+        }
+
+        #endregion
+
+        #region Runs
+
+        /// <summary>
+        /// The channels a run records with these screens enabled: the lower and the upper module,
+        /// the differential, an average of each module and the BARO module, each when its screen
+        /// is on. Every channel takes four bytes a sample.
+        /// </summary>
+        public static int RecordedChannelCount(int[] screens)
+        {
+            int count = 2;
+            if (Array.IndexOf(screens, (int)ChassissytaZo.ScreenID.Differential) >= 0)
+                count++;
+            if (Array.IndexOf(screens, (int)ChassissytaZo.ScreenID.Average) >= 0)
+                count += 2;
+            if (Array.IndexOf(screens, (int)ChassissytaZo.ScreenID.BARO) >= 0)
+                count++;
+            return count;
+        }
+
+        /// <summary>
+        /// One recorded channel as the run header describes it. Values are in BaseUnit.
+        /// </summary>
+        public class ChannelInfo
+        {
+            public int SensorType;      // ChassissytaZo.SensorType
+            public int Position;        // 1 lower, 2 upper, 3 BARO, 0 both
+            public string Model = string.Empty;
+            public string SerialNumber = string.Empty;
+            public string FirmwareVersion = string.Empty;
+            public string MessageStore = string.Empty;
+            public DateTime CalDue;
+            public float UserSpan = 1f;
+            public float UserOffset;
+            public int BaseUnit;        // Unit.Units
+            public int DefaultUnit;
+            public int[] AvailableUnits = new int[0];
+            public float Resolution;    // smallest step in BaseUnit
+            public float Tare;
+            public float Average;
+
+            public void Write(Writer w)
+            {
+                w.Int(SensorType).Int(Position).String(Model).String(SerialNumber).String(FirmwareVersion).String(MessageStore)
+                    .Long(CalDue.Ticks).Float(UserSpan).Float(UserOffset).Int(BaseUnit).Int(DefaultUnit).Value(AvailableUnits)
+                    .Float(Resolution).Float(Tare).Float(Average);
+            }
+
+            public static ChannelInfo Read(Reader r)
+            {
+                ChannelInfo c = new ChannelInfo();
+                c.SensorType = r.Int();
+                c.Position = r.Int();
+                c.Model = r.String();
+                c.SerialNumber = r.String();
+                c.FirmwareVersion = r.String();
+                c.MessageStore = r.String();
+                c.CalDue = new DateTime(r.Long());
+                c.UserSpan = r.Float();
+                c.UserOffset = r.Float();
+                c.BaseUnit = r.Int();
+                c.DefaultUnit = r.Int();
+                c.AvailableUnits = (int[])r.Value();
+                c.Resolution = r.Float();
+                c.Tare = r.Float();
+                c.Average = r.Float();
+                return c;
+            }
+        }
+
+        /// <summary>
+        /// The RunHeader reply.
+        /// </summary>
+        public class RunInfo
+        {
+            public int StartTime;       // local time, seconds since 1970
+            public string Tag = string.Empty;
+            public int PeriodMs;
+            public int TotalPoints;
+            public List<ChannelInfo> Channels = new List<ChannelInfo>();
+
+            public byte[] ToArray()
+            {
+                Writer w = new Writer();
+                w.Int(StartTime).String(Tag).Int(PeriodMs).Int(TotalPoints).Byte((byte)Channels.Count);
+                foreach (ChannelInfo c in Channels)
+                    c.Write(w);
+                return w.ToArray();
+            }
+
+            public static RunInfo Read(byte[] data)
+            {
+                Reader r = new Reader(data);
+                RunInfo run = new RunInfo();
+                run.StartTime = r.Int();
+                run.Tag = r.String();
+                run.PeriodMs = r.Int();
+                run.TotalPoints = r.Int();
+                int count = r.Byte();
+                for (int i = 0; i < count; i++)
+                    run.Channels.Add(ChannelInfo.Read(r));
+                return run;
             }
         }
 
