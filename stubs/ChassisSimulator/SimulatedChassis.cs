@@ -1,9 +1,11 @@
 // Stand-in for the sytaZo gauge: a chassis with lower, upper and BARO modules that keeps its
-// settings, passwords, clock and recorded runs in memory and answers sytaZoProtocol requests from
-// that state. It starts with a few runs whose samples follow a rule, and records new ones from its
-// modules at the logging interval.
+// settings, passwords, clock, recorded runs and firmware images in memory and answers
+// sytaZoProtocol requests from that state. It starts with a few runs whose samples follow a rule,
+// records new ones from its modules at the logging interval, and takes its firmware versions from
+// the images written to it.
 using System;
 using System.Collections.Generic;
+using System.Text;
 using System.Threading;
 using GarvoNia.Chassis;
 using GarvoNia.Chassis.Common;
@@ -116,6 +118,16 @@ namespace GarvoNia.Simulator
         /// The unit's clock runs this far from the computer's.
         /// </summary>
         public TimeSpan ClockOffset { get; private set; }
+
+        /// <summary>
+        /// The firmware image last written to each target (0 the chassis, else a slot).
+        /// </summary>
+        public readonly Dictionary<int, byte[]> Images = new Dictionary<int, byte[]>();
+
+        /// <summary>
+        /// In its ROM boot loader the unit answers nothing but a "RESET!" text command.
+        /// </summary>
+        public bool InBootLoader { get; private set; }
 
         /// <summary>
         /// The recorded runs, oldest first.
@@ -334,6 +346,44 @@ namespace GarvoNia.Simulator
             }
         }
 
+        /// <summary>
+        /// Restarts a target from its image: it runs again when the image names the target's
+        /// product, and reports the image's version.
+        /// </summary>
+        private bool ResetTarget(int slot)
+        {
+            byte[] image;
+            if (!Images.TryGetValue(slot, out image))
+                return false;
+            string text = Encoding.ASCII.GetString(image);
+            int marker = text.IndexOf(sytaZoProtocol.FirmwareInfoMarker, StringComparison.Ordinal);
+            if (marker < 0)
+                return false;
+            int start = marker + sytaZoProtocol.FirmwareInfoMarker.Length;
+            int end = text.IndexOf('\0', start);
+            string[] fields = text.Substring(start, (end < 0 ? text.Length : end) - start).Split(',');
+            int product, major, minor;
+            if (fields.Length != 3 || !int.TryParse(fields[0], out product) || !int.TryParse(fields[1], out major) || !int.TryParse(fields[2], out minor))
+                return false;
+            if (slot == 0)
+            {
+                if (product != (int)ProductIDs.sytaZo)
+                    return false;
+                FirmwareMajor = major;
+                FirmwareMinor = minor;
+                State = sytaZoProtocol.UnitState.Ready;
+                return true;
+            }
+            SimulatedModule module = Module(slot);
+            ProductIDs expected = module.ProductId == ProductIDs.DEFAULT_MODULE_BARO ? ProductIDs.BARO : module.ProductId;
+            if (product != (int)expected)
+                return false;
+            module.FirmwareMajor = major;
+            module.FirmwareMinor = minor;
+            module.FirmwareCorrupt = false;
+            return true;
+        }
+
         private Dictionary<Prop, object> SettingsOf(int slot)
         {
             if (slot == 0)
@@ -360,6 +410,8 @@ namespace GarvoNia.Simulator
             if (request.Length < 2)
                 return Refuse(sytaZoProtocol.Status.BadArguments);
             sytaZoProtocol.Command command = (sytaZoProtocol.Command)request[0];
+            if (InBootLoader && command != sytaZoProtocol.Command.Text)
+                return null;
             int slot = request[1];
             byte[] arguments = new byte[request.Length - 2];
             Array.Copy(request, 2, arguments, 0, arguments.Length);
@@ -465,9 +517,41 @@ namespace GarvoNia.Simulator
 
                 case sytaZoProtocol.Command.Text:
                     if (reader.String() != "RESET!")
-                        return Refuse(sytaZoProtocol.Status.BadArguments);
+                        return InBootLoader ? null : Refuse(sytaZoProtocol.Status.BadArguments);
+                    InBootLoader = false;
                     Resets++;
                     return OK(new byte[0]);
+
+                case sytaZoProtocol.Command.Bootload:
+                    InBootLoader = true;
+                    return OK(new byte[0]);
+
+                case sytaZoProtocol.Command.FirmwareErase:
+                    if (slot != 0 && Module(slot) == null)
+                        return Refuse(sytaZoProtocol.Status.BadArguments);
+                    Images[slot] = new byte[reader.Int()];
+                    for (int i = 0; i < Images[slot].Length; i++)
+                        Images[slot][i] = 0xFF;
+                    if (slot == 0)
+                        State = sytaZoProtocol.UnitState.BadFirmware;
+                    else
+                        Module(slot).FirmwareCorrupt = true;
+                    return OK(new byte[0]);
+
+                case sytaZoProtocol.Command.FirmwareWrite:
+                    {
+                        int offset = reader.Int();
+                        byte[] data = reader.Bytes();
+                        Array.Copy(data, 0, Images[slot], offset, data.Length);
+                        return OK(new byte[0]);
+                    }
+
+                case sytaZoProtocol.Command.FirmwareSave:
+                    return Images.ContainsKey(slot) ? OK(new byte[0]) : Refuse(sytaZoProtocol.Status.Failed);
+
+                case sytaZoProtocol.Command.FirmwareReset:
+                    return ResetTarget(slot) ? OK(writer.Int(slot == 0 ? FirmwareMajor : Module(slot).FirmwareMajor).Int(slot == 0 ? FirmwareMinor : Module(slot).FirmwareMinor).ToArray())
+                        : Refuse(sytaZoProtocol.Status.Failed);
             }
             return Refuse(sytaZoProtocol.Status.UnknownCommand);
         }

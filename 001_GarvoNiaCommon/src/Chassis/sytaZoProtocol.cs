@@ -49,6 +49,11 @@ namespace GarvoNia.Chassis.Common
             RunData = 0x0C,         // int run, int channel, int first, int count -> int n, n floats
             StartRecording = 0x0D,  // string run tag -> int RecordRequestResult flags
             StopRecording = 0x0E,   // -> int RecordRequestResult flags
+            FirmwareErase = 0x0F,   // slot, int image length: the target's firmware is gone until reset
+            FirmwareWrite = 0x10,   // slot, int offset, bytes
+            FirmwareSave = 0x11,    // slot: keep the target's calibration data over the update
+            FirmwareReset = 0x12,   // slot: restart the target from its image -> int major, int minor
+            Bootload = 0x13,        // the unit enters its ROM boot loader and stops answering
         }
 
         public enum Status : byte
