@@ -53,7 +53,9 @@ namespace GarvoNia.Tests
                 second.Stop();
                 List<string> events = Scan(manager);
                 Assert.Contains("Added TCP3210 840001 PM 100PSI/PM 100PSI", events);
-                Assert.Contains("EventOut TCP3211 840002 PM 100PSI/PM 100PSI", events);
+                Assert.Equal("Removed TCP3211 840002 PM 100PSI/PM 100PSI", events[0]);
+                Assert.Equal("EventOut TCP3211 840002 PM 100PSI/PM 100PSI", events[1]);
+                Assert.Equal("Started", events[2]);
                 Assert.DoesNotContain(events, e => e.StartsWith("Added TCP3211"));
             }
         }

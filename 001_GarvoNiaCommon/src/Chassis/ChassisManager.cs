@@ -9,9 +9,10 @@ namespace GarvoNia.Chassis.Common
 {
     /// <summary>
     /// Finds chassis on the serial ports and simulated ones on TCP ports 3210 to 3213 of this
-    /// machine, on a background thread, and keeps one object per unit. A scan pass reports
-    /// Started and Scanning, then for each unit found Added, Changed and ScanOkay, Error for each
-    /// port where none answered (and EventOut for a unit seen there before), and Complete; a pass
+    /// machine, on a background thread, and keeps one object per unit. A scan pass first reports
+    /// Removed and EventOut for each unit of the last pass that no longer answers, then Started
+    /// and Scanning, then for each unit found Added, Changed and ScanOkay, Error for each port
+    /// where none answered (and EventOut for a unit seen there before), and Complete; a pass
     /// stopped early ends with Initialized instead. Events come from the scanning thread.
     /// </summary>
     public class ChassisManager
@@ -186,6 +187,23 @@ namespace GarvoNia.Chassis.Common
         /// </summary>
         private bool ScanPass()
         {
+            // Units gone since the last pass leave the list before it is rebuilt.
+            ChassisBase[] lastFound;
+            lock (_sync)
+                lastFound = _units.ToArray();
+            foreach (ChassisBase unit in lastFound)
+            {
+                if (_stop)
+                    return false;
+                if (!unit.Identify())
+                {
+                    lock (_sync)
+                        _units.Remove(unit);
+                    OnChassisEvent(ChassisEventArgs.ChassisEvent.Removed, unit);
+                    OnChassisEvent(ChassisEventArgs.ChassisEvent.EventOut, unit);
+                }
+            }
+
             OnScanEvent(ScanStatus.Started, string.Empty);
             OnScanEvent(ScanStatus.Scanning, string.Empty);
             foreach (string portName in PortNames())
