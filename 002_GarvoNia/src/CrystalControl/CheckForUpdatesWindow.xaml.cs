@@ -8,7 +8,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using GarvoNia.Chassis.Common.Util;
-using CrystalControl;
 using GarvoNia.Chassis;
 using GarvoNia.Chassis.Common;
 using System.IO;

@@ -616,6 +616,13 @@ namespace GarvoNia.CrystalControl
         /// <param name="e">The e parameter.</param>
         private void _chassisManager_ChassisEvent(object sender, ChassisManager.ChassisEventArgs e)
         {
+            // Chassis events come from the scan thread; the buttons are changed on the UI thread.
+            if (!this.Dispatcher.CheckAccess())
+            {
+                this.Dispatcher.BeginInvoke(new ChassisManager.ChassisEventHandler(this._chassisManager_ChassisEvent), new object[] { sender, e });
+                return;
+            }
+
             switch (e.Event)
             {
                 case ChassisManager.ChassisEventArgs.ChassisEvent.EventOut:
@@ -1333,8 +1340,9 @@ namespace GarvoNia.CrystalControl
                 }
                 else
                 {
-                    // A failed connect goes through the disconnect command, so the buttons are
-                    // restored only if that command can execute.
+                    // A failed connect goes through the disconnect command, which restores the
+                    // buttons and rescans; the command runs only in the configuring mode.
+                    this._appMode = AppMode.ConfigChassis;
                     CrystalControlCommands.DisconnectChassis.Execute(this._chassis, this);
                 }
             }
@@ -1354,6 +1362,41 @@ namespace GarvoNia.CrystalControl
             // An update is offered only with pending changes and while the unit is idle (Connected
             // or Bootstrap), never while InUse.
             e.CanExecute = this._chassis != null && this._chassis.HasChanges && (this._chassis.State == ChassisBase.ChassisState.Connected || this._chassis.State == ChassisBase.ChassisState.Bootstrap);
+        }
+
+        /// <summary>
+        /// CommandUpdateGauge_Executed method. Writes the pending changes to the gauge. Settings
+        /// are written before this returns, so callers can test HasChanges at once; queued
+        /// firmware is written in the background, and the firmware panel shows its progress.
+        /// </summary>
+        /// <param name="sender">The sender parameter.</param>
+        /// <param name="e">The e parameter.</param>
+        private void CommandUpdateGauge_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            ChassisBase chassis = this._chassis;
+            if (chassis == null)
+            {
+                return;
+            }
+
+            if (chassis.HasFirmwareUpdateChanges())
+            {
+                System.Threading.Tasks.Task.Factory.StartNew(() => chassis.UpdateGauge());
+            }
+            else
+            {
+                Mouse.OverrideCursor = Cursors.Wait;
+                try
+                {
+                    chassis.UpdateGauge();
+                }
+                finally
+                {
+                    Mouse.OverrideCursor = null;
+                }
+            }
+
+            CommandManager.InvalidateRequerySuggested();
         }
 
         private void CommandAboutBox_Executed(object sender, ExecutedRoutedEventArgs e)

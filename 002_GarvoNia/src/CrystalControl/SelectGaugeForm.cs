@@ -166,11 +166,11 @@ namespace GarvoNia.CrystalControl
                   {
                         case ChassisManager.ChassisEventArgs.ChassisEvent.Added:
                               _gaugesFound++;
-                              // absPosition ends as the child index of the last panel, in
+                              // absPosition ends as the child index of the first panel, in
                               // collection order, whose COM number is greater than the new port;
-                              // if no panel qualifies it stays 1. TCP ports are parsed for the
-                              // number too, but only COM panels are compared.
-                              int absPosition = 1;
+                              // if no panel qualifies it stays -1, the end. TCP ports are parsed
+                              // for the number too, but only COM panels are compared.
+                              int absPosition = -1;
 
                               _panelGauges.SuspendLayout();
                               
@@ -191,7 +191,10 @@ namespace GarvoNia.CrystalControl
                                                 {
                                                       int panelPort = Convert.ToInt32(chassisAccessor.GetPortName().Substring(3));
                                                       if (port < panelPort)
+                                                      {
                                                             absPosition = _panelGauges.Controls.GetChildIndex(gauge);
+                                                            break;
+                                                      }
                                                 }
                                           }
                                     }
