@@ -58,6 +58,7 @@ namespace GarvoNia.CrystalControl
             this._htProductIDMap.Add("PM", ProductIDs.PM3333);
             this._htProductIDMap.Add("RTD100", ProductIDs.RTD100);
             this._htProductIDMap.Add("MA20", ProductIDs.MA20);
+            this._htProductIDMap.Add("BARO", ProductIDs.BARO);
 
             // If firmware changes, check for updates based on new firmware list.
             firmwareManager.FirmwareChanged += new FirmwareManager.FirmwareEventHandler(firmwareManager_FirmwareChanged);
@@ -169,13 +170,9 @@ namespace GarvoNia.CrystalControl
                     this._listFirmware.Clear();
                     this._listSoftware.Clear();
 
-                    UriBuilder uriBuilder = new UriBuilder();
-
-                    // Use the UriBuilder to guarantee the URL is valid.
-                    uriBuilder.Scheme = Uri.UriSchemeHttps;
-                    uriBuilder.Port = -1;
-                    uriBuilder.Host = "services.garvonia.example";
-                    uriBuilder.Path = "Updates.ashx";
+                    // Use the UriBuilder to guarantee the URL is valid. The service's address is a
+                    // setting.
+                    UriBuilder uriBuilder = new UriBuilder(new Uri(new Uri(Settings.Default.UpdateServiceAddress), "Updates.ashx"));
 
                     // Work out the query we should send.
                     lock (_products)
@@ -210,6 +207,9 @@ namespace GarvoNia.CrystalControl
                         XmlDocument document = new XmlDocument();
                         document.XmlResolver = null;
                         document.Load(response.GetResponseStream());
+                        // A response left open keeps its connection, and the next requests to the
+                        // service wait for a free one.
+                        response.Close();
 
                         XmlNodeList updatesNodes = document.SelectNodes("/Updates/*");
 
@@ -232,6 +232,7 @@ namespace GarvoNia.CrystalControl
                                         case ProductIDs.PM3333:
                                         case ProductIDs.RTD100:
                                         case ProductIDs.MA20:
+                                        case ProductIDs.BARO:
                                         case ProductIDs.NVA5:
                                             {
                                                 int updateMajor = Convert.ToInt32(updateNode.Attributes["MajorVersion"].Value);
@@ -267,6 +268,7 @@ namespace GarvoNia.CrystalControl
                                                         response = GetResponse(updateNode.Attributes["ReleaseNotesURL"].Value);
                                                         StreamReader reader = new StreamReader(response.GetResponseStream());
                                                         e.ReleaseNotesRTF = reader.ReadToEnd();
+                                                        response.Close();
                                                     }
                                                     catch (Exception)
                                                     {
@@ -314,6 +316,7 @@ namespace GarvoNia.CrystalControl
                                                         response = GetResponse(updateNode.Attributes["ReleaseNotesURL"].Value);
                                                         StreamReader reader = new StreamReader(response.GetResponseStream());
                                                         e.ReleaseNotesRTF = reader.ReadToEnd();
+                                                        response.Close();
                                                     }
                                                     catch (Exception)
                                                     {
@@ -452,7 +455,7 @@ namespace GarvoNia.CrystalControl
                                     }
                                 }
                                 stream.Close();
-                                retVal = (response.ContentLength == fileStream.Length);
+                                retVal = (lFirstPos + response.ContentLength == fileStream.Length);
                                 fileStream.Close();
                             }
                         }
@@ -673,6 +676,7 @@ namespace GarvoNia.CrystalControl
 
                         // Downloads the file to a temporary location first in case the download is interrupted.
                         long existLen = 0;
+                        long firstPos = 0;
 
                         // Does a partial file already exist?
                         FileStream fileStream = null;
@@ -681,7 +685,7 @@ namespace GarvoNia.CrystalControl
                         {
                             fileStream = File.Open(filename_tmp, FileMode.Append);
                             request.AddRange((int)fileStream.Length);
-                            existLen = fileStream.Length;
+                            firstPos = existLen = fileStream.Length;
                         }
                         else
                         {
@@ -696,10 +700,11 @@ namespace GarvoNia.CrystalControl
                             progress.SetCurrent(update.ReleaseName, existLen);
                             FireProgress(progress);
                             byte[] buffer = new byte[512];
-                            while (existLen < response.ContentLength)
+                            // A resumed response holds only the rest of the file.
+                            while (existLen - firstPos < response.ContentLength)
                             {
                                 cancelToken.Token.ThrowIfCancellationRequested();
-                                int bytes = stream.Read(buffer, 0, (int)Math.Min(response.ContentLength - existLen, buffer.Length));
+                                int bytes = stream.Read(buffer, 0, (int)Math.Min(response.ContentLength - (existLen - firstPos), buffer.Length));
                                 fileStream.Write(buffer, 0, bytes);
                                 fileStream.Flush();
                                 existLen += bytes;
@@ -716,7 +721,7 @@ namespace GarvoNia.CrystalControl
                                 }
                             }
                             stream.Close();
-                            retVal = (response.ContentLength == fileStream.Length);
+                            retVal = (firstPos + response.ContentLength == fileStream.Length);
                             fileStream.Close();
                         }
                         catch (WebException ex)
@@ -791,7 +796,7 @@ namespace GarvoNia.CrystalControl
             {
                 // Ping the host to see if we have connectivity.
                 Ping ping = new Ping();
-                PingReply reply = ping.Send("services.garvonia.example");
+                PingReply reply = ping.Send(new Uri(Settings.Default.UpdateServiceAddress).Host);
                 if (reply.Status == IPStatus.Success)
                 {
                     canPing = true;

@@ -141,19 +141,20 @@ namespace GarvoNia.CrystalControl
                 CheckForUpdatesComplete(this, null);
             }
 
+            // The check completes on its own thread; the window is read and filled on the UI thread.
+            if (!this.Dispatcher.CheckAccess())
+            {
+                Dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() =>
+                {
+                    _backgroundUpdateCheck_UpdatesCheckComplete(sender);
+                }));
+                return;
+            }
+
             if (this.Visibility == Visibility.Visible)
             {
                 CommandManager.InvalidateRequerySuggested();
                 _timer.Stop();
-
-                if (!this.Dispatcher.CheckAccess())
-                {
-                    Dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() =>
-                    {
-                        _backgroundUpdateCheck_UpdatesCheckComplete(sender);
-                    }));
-                    return;
-                }
 
                 _pbDownload.Value = _pbDownload.Maximum;
 

@@ -239,5 +239,20 @@ namespace GarvoNia.CrystalControl.Properties {
                 this["PDFTimeServerUser"] = value;
             }
         }
+        
+        /// <summary>
+        /// Address of the update service; Updates.ashx and the files it names are under it.
+        /// </summary>
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://services.garvonia.example/")]
+        public string UpdateServiceAddress {
+            get {
+                return ((string)(this["UpdateServiceAddress"]));
+            }
+            set {
+                this["UpdateServiceAddress"] = value;
+            }
+        }
     }
 }
