@@ -14,7 +14,7 @@ using System.Runtime.InteropServices;
 using GarvoNia.Chassis;
 using GarvoNia.Common;
 using GarvoNia.Common.Util;
-using GarvoNia.Common.Util.Helpers;
+using static GarvoNia.Common.Util.Helpers;
 using GarvoNia.sytaZo.DataViewerPlugin.Export;
 using GarvoNia.sytaZo.DataViewerPlugin.Properties;
 using GarvoNia.sytaZo.DataViewerPlugin.UISubcontrols;
@@ -151,6 +151,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
             public GraphModule(Module type, string strModel, int position, int moduleNumber)
             {
                 this._type = type;
+                this._model = strModel;
                 this._position = position;
                 this._moduleNumber = moduleNumber;
             }
@@ -505,13 +506,13 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
                             pane.XAxis.Scale.MajorUnit = DateUnit.Day;
                             pane.XAxis.Scale.MinorUnit = DateUnit.Hour;
                             pane.XAxis.Scale.FormatAuto = false;
-                            pane.XAxis.Scale.Format="dd-MM-yy hh:mm:ss";
+                            pane.XAxis.Scale.Format="dd-MM-yy HH:mm:ss";
                             break;
                         case DataTimeFormat.DataFormat.DateTimeMonthDay:
                             pane.XAxis.Scale.MajorUnit = DateUnit.Day;
                             pane.XAxis.Scale.MinorUnit = DateUnit.Hour;
                             pane.XAxis.Scale.FormatAuto = false;
-                            pane.XAxis.Scale.Format = "MM-dd-yy hh:mm:ss";
+                            pane.XAxis.Scale.Format = "MM-dd-yy HH:mm:ss";
                             break;
                     }
                     _zedGraph.GraphPane.XAxis.IsVisible = true;
@@ -996,23 +997,23 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
 
                     // Create class of Module Type and add to Run Graph Types List
                     if (runModuleType == ChassissytaZo.SensorType.LinearVDCAverage)
-                        _runGraphTypesList.Add(new GraphModule(GraphModule.Module.Average, _chassis.RunModuleModel(runNumber, iPosition), iPosition, i));
+                        _runGraphTypesList.Add(new GraphModule(GraphModule.Module.Average, _chassis.RunModuleModel(runNumber, i), iPosition, i));
                     else if (runModuleType == ChassissytaZo.SensorType.LinearVDCDifferential)
-                        _runGraphTypesList.Add(new GraphModule(GraphModule.Module.Differential, _chassis.RunModuleModel(runNumber, iPosition), iPosition, i));
+                        _runGraphTypesList.Add(new GraphModule(GraphModule.Module.Differential, _chassis.RunModuleModel(runNumber, i), iPosition, i));
                     else if (runModuleType == ChassissytaZo.SensorType.BarometricPressure)
                     {
                         // The barometric module is kept on the export checkbox's Tag, where
                         // _ckExportBARO_CheckedChanged reads it for its unit list.
-                        GraphModule newDtaModule = new GraphModule(GraphModule.Module.BARO, _chassis.RunModuleModel(runNumber, iPosition), iPosition, i);
+                        GraphModule newDtaModule = new GraphModule(GraphModule.Module.BARO, _chassis.RunModuleModel(runNumber, i), iPosition, i);
                         _ckExportBARO.Enabled = true;
                         _cbBaroUnits.Enabled = true;
                         _ckExportBARO.Tag = newDtaModule;
                         _runGraphTypesList.Add(newDtaModule);
                     }
                     else if (iPosition == 1)
-                        _runGraphTypesList.Add(new GraphModule(GraphModule.Module.Lower, _chassis.RunModuleModel(runNumber, iPosition), iPosition, i));
+                        _runGraphTypesList.Add(new GraphModule(GraphModule.Module.Lower, _chassis.RunModuleModel(runNumber, i), iPosition, i));
                     else if (iPosition == 2)
-                        _runGraphTypesList.Add(new GraphModule(GraphModule.Module.Upper, _chassis.RunModuleModel(runNumber, iPosition), iPosition, i));
+                        _runGraphTypesList.Add(new GraphModule(GraphModule.Module.Upper, _chassis.RunModuleModel(runNumber, i), iPosition, i));
                 }
 
                 if (!_ckExportBARO.Enabled)
@@ -1195,6 +1196,22 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
             }
 
             return strLabel;
+        }
+
+        /// <summary>
+        /// The tooltip of the point under the mouse: its time in the chosen time format, then its
+        /// value as its axis shows it with the curve's unit, or Open or Closed for on/off units.
+        /// </summary>
+        private string zedGraph_PointValueEvent(ZedGraphControl sender, GraphPane pane, CurveItem curve, int iPt)
+        {
+            PointPair point = curve[iPt];
+            Unit unit = curve.IsY2Axis ? _rightUnit : _leftUnit;
+            string strValue;
+            if (unit != null && unit.Value == Unit.Units.OnOff)
+                strValue = point.Y == 1 ? "Open" : "Closed";
+            else
+                strValue = point.Y.ToString((curve.IsY2Axis ? (Axis)pane.Y2Axis : pane.YAxis).Scale.Format) + " " + unit;
+            return FormatRunDataTime(_dataTimeFormat, DateTime.FromOADate(point.X), _dtStartGraph) + "\n" + strValue;
         }
 
         /// <summary>
@@ -1436,10 +1453,10 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
             switch (dtFormat.Format)
             {
                 case DataTimeFormat.DataFormat.DateTimeDayMonth:
-                    strFormatted = dtPoint.ToString("dd-MM-yy hh:mm:ss.f");
+                    strFormatted = dtPoint.ToString("dd-MM-yy HH:mm:ss.f");
                     break;
                 case DataTimeFormat.DataFormat.DateTimeMonthDay:
-                    strFormatted = dtPoint.ToString("MM-dd-yy hh:mm:ss.f");
+                    strFormatted = dtPoint.ToString("MM-dd-yy HH:mm:ss.f");
                     break;
                 case DataTimeFormat.DataFormat.ElapsedRunTimeDayHourMinuteSecond:
                 case DataTimeFormat.DataFormat.ElapsedRunTimeMilliseconds:
@@ -2251,7 +2268,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
             {
                 _dataTimeFormat = (DataTimeFormat)_cbTimeFormat.SelectedItem;
                 UpdateXAxis();
-                _settings.PropertyValues["DataTimeFormat"].PropertyValue = _dataTimeFormat.Format;
+                _settings.PropertyValues["DataTimeFormat"].PropertyValue = (int)_dataTimeFormat.Format;
                 _settings.Save();
             }
             catch { }

@@ -65,7 +65,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
             set { _dtStartGraph = value; }
             
         }
-        protected DataTimeFormat _dataTimeFormat = new DataTimeFormat(DataTimeFormat.DataFormat.USFormat);
+        protected DataTimeFormat _dataTimeFormat = new DataTimeFormat(DataTimeFormat.DataFormat.DateTimeMonthDay);
         public DataTimeFormat DateFormat
         {
             get { return _dataTimeFormat; }
@@ -187,7 +187,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
                 _dictTags.Add("[Run]", new TagData(_runNumber.ToString()));
                 // TagData is given the date twice: once in a spreadsheet-style pattern and once in
                 // a .NET pattern. Keep the two equivalent when changing one of them.
-                _dictTags.Add("[RunStartTime]", new TagData(_chassis.RunStartTime(_runNumber), "d-mmm-yy/hh:mm:ss", "dd-MMM-yy hh:mm:ss"));
+                _dictTags.Add("[RunStartTime]", new TagData(_chassis.RunStartTime(_runNumber), "d-mmm-yy/hh:mm:ss", "dd-MMM-yy HH:mm:ss"));
                 // The sample frequency is divided by 1000 and printed with one decimal in the
                 // current culture. For example, 2500 becomes "2.5", or "2,5" under a comma-decimal
                 // culture.
@@ -854,10 +854,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
 
                         try
                         {
-                            // The key uses "DataType" while the first loop uses "Datatype". Keys
-                            // compare case-sensitively, so both names can exist for the same
-                            // prefix.
-                            _dictTags.Add("[" + moduleInfo.strModulePosition + "DataType]", exportFlag == true ? new TagData(moduleInfo.strDataType) : new TagData());
+                            _dictTags.Add("[" + moduleInfo.strModulePosition + "Datatype]", exportFlag == true ? new TagData(moduleInfo.strDataType) : new TagData());
                         }
                         catch { }
 

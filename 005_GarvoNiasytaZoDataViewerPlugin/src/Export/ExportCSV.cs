@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using GarvoNia.sytaZo.DataViewerPlugin.Properties;
 using System.IO;
-using VELVOVO.MiddleWare;
 using System.Drawing;
 using GarvoNia.Chassis;
 using GarvoNia.Common;

@@ -177,36 +177,34 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
                                         {
                                             switch (base._dataTimeFormat.Format)
                                             {
-                                                case DataTimeFormat.DataFormat.Seconds:
+                                                case DataTimeFormat.DataFormat.ElapsedRunTimeMilliseconds:
                                                     worksheet.Cells[rowIndex, dataStart.Column].NumberFormat = "#,##0.0";
                                                     worksheet.Cells[rowIndex, dataStart.Column].Value = Math.Round(currentTime.TotalSeconds, 1);
                                                     break;
 
-                                                case DataTimeFormat.DataFormat.Minutes:
+                                                case DataTimeFormat.DataFormat.ElapsedRunTimeMin:
                                                     worksheet.Cells[rowIndex, dataStart.Column].NumberFormat = "#,##0.000";
                                                     worksheet.Cells[rowIndex, dataStart.Column].Value = Math.Round(currentTime.TotalMinutes, 3);
                                                     break;
 
-                                                case DataTimeFormat.DataFormat.Hours:
+                                                case DataTimeFormat.DataFormat.ElapsedRunTimeHour:
                                                     worksheet.Cells[rowIndex, dataStart.Column].NumberFormat = "#,##0.00000";
                                                     worksheet.Cells[rowIndex, dataStart.Column].Value = Math.Round(currentTime.TotalHours, 5);
                                                     break;
 
-                                                case DataTimeFormat.DataFormat.Time:
+                                                case DataTimeFormat.DataFormat.ElapsedRunTimeDayHourMinuteSecond:
                                                     worksheet.Cells[rowIndex, dataStart.Column].NumberFormat = "[hh]:mm:ss.0";
-                                                    // The value is written as text in h:m:s.t form, with
-                                                    // tenths rounded from milliseconds, so 1:02:03.456
-                                                    // becomes "1:2:3.5". The hour part uses TotalHours
-                                                    // so runs longer than a day keep counting.
-                                                    worksheet.Cells[rowIndex, dataStart.Column].Value = string.Format("{0}:{1}:{2}.{3}", (int)currentTime.TotalHours, currentTime.Minutes, currentTime.Seconds, Math.Round(currentTime.Milliseconds / 100.0, 0));
+                                                    // Excel times are days, and [hh] keeps counting hours
+                                                    // past a day.
+                                                    worksheet.Cells[rowIndex, dataStart.Column].Value = currentTime.TotalDays;
                                                     break;
 
-                                                case DataTimeFormat.DataFormat.Date:
+                                                case DataTimeFormat.DataFormat.DateTimeMonthDay:
                                                     worksheet.Cells[rowIndex, dataStart.Column].NumberFormat = "mm-dd-yy h:mm:ss";
                                                     worksheet.Cells[rowIndex, dataStart.Column].Value = StartGraph + currentTime;
                                                     break;
 
-                                                case DataTimeFormat.DataFormat.EuroDate:
+                                                case DataTimeFormat.DataFormat.DateTimeDayMonth:
                                                     worksheet.Cells[rowIndex, dataStart.Column].NumberFormat = "dd-mm-yy h:mm:ss";
                                                     worksheet.Cells[rowIndex, dataStart.Column].Value = StartGraph + currentTime;
                                                     break;
@@ -505,22 +503,22 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
                                 }
                                 switch (base._dataTimeFormat.Format)
                                 {
-                                    case DataTimeFormat.DataFormat.EuroDate:
+                                    case DataTimeFormat.DataFormat.DateTimeDayMonth:
                                         catsAxis.TickLabels.NumberFormat = "dd-mm-yy hh:mm:ss";
                                         break;
-                                    case DataTimeFormat.DataFormat.Date:
+                                    case DataTimeFormat.DataFormat.DateTimeMonthDay:
                                         catsAxis.TickLabels.NumberFormat = "mm-dd-yy hh:mm:ss";
                                         break;
-                                    case DataTimeFormat.DataFormat.Seconds:
+                                    case DataTimeFormat.DataFormat.ElapsedRunTimeMilliseconds:
                                         catsAxis.TickLabels.NumberFormat = "###,###,##0.0";
                                         break;
-                                    case DataTimeFormat.DataFormat.Minutes:
+                                    case DataTimeFormat.DataFormat.ElapsedRunTimeMin:
                                         catsAxis.TickLabels.NumberFormat = "###,##0.00";
                                         break;
-                                    case DataTimeFormat.DataFormat.Hours:
+                                    case DataTimeFormat.DataFormat.ElapsedRunTimeHour:
                                         catsAxis.TickLabels.NumberFormat = "###,##0.0";
                                         break;
-                                    case DataTimeFormat.DataFormat.Time:
+                                    case DataTimeFormat.DataFormat.ElapsedRunTimeDayHourMinuteSecond:
                                         catsAxis.TickLabels.NumberFormat = "[hh]:mm:ss;@";
                                         break;
                                 }
@@ -661,7 +659,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
 
             do
             {
-                oRange = sheet.Cells[0, 0, 65535, 1024].Find(tagSearch, lastRange, SpreadsheetGear.FindLookIn.Values, SpreadsheetGear.LookAt.Part, SpreadsheetGear.SearchOrder.ByRows, SpreadsheetGear.SearchDirection.Next, false);
+                oRange = sheet.Cells[0, 0, 65535, 1024].Find(tagSearch, lastRange, SpreadsheetGear.FindLookIn.Values, SpreadsheetGear.LookAt.Part, SpreadsheetGear.SearchOrder.ByRows, SpreadsheetGear.SearchDirection.Next, true);
 
                 if (oRange != null)
                 {

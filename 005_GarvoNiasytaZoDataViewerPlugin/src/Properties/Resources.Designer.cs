@@ -125,7 +125,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Chart Create Time: {0}.
+        ///   Looks up a localized string similar to {0}  Run Create Time: {1}  ({2} points).
         /// </summary>
         public static string ChartRunLabelFormat {
             get {
@@ -361,7 +361,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Downloaded {0} run from chassis.
+        ///   Looks up a localized string similar to Run Create Time: {0}  Downloaded {1} points from chassis.
         /// </summary>
         public static string RunDownloadCompleteFormat {
             get {
@@ -370,7 +370,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Run Create Time: {0}.
+        ///   Looks up a localized string similar to dd-MMM-yy HH:mm:ss.
         /// </summary>
         public static string RunLabelDateTimeFormat {
             get {
@@ -379,7 +379,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Run Tag: {0}.
+        ///   Looks up a localized string similar to Run Create Time: {0}  ({1} points).
         /// </summary>
         public static string RunLabelFormat {
             get {
