@@ -12,7 +12,6 @@ namespace Syncfusion.ExcelToPdfConverter
 {
     public enum GridLinesDisplayStyle
     {
-        Invisible,
         Visible,
     }
 

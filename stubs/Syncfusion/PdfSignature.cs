@@ -36,7 +36,7 @@ namespace Syncfusion.Pdf.Security
         }
 
         /// <summary>
-        /// Where the signature shows on the page, in points from its top left corner.
+        /// Where the signature shows on the page, in points.
         /// </summary>
         public RectangleF Bounds { get; set; }
 
