@@ -10,7 +10,7 @@ using GarvoNia.Common.Util;
 using GarvoNia.Modules;
 using GarvoNia.Modules.sytaZoModules;
 using System.Timers;
-using GarvoNia.Common.Unit;
+using GarvoNia.Common.sytaZo.Units;
 
 namespace GarvoNia.sytaZo.PluginConfig
 {

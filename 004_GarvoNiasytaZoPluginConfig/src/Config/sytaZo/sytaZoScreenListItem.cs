@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 
-using GarvoNia.Chassis.ChassissytaZo;
 
 namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using GarvoNia.Chassis;
-using GarvoNia.Chassis.ChassissytaZo;
-using GarvoNia.sytaZo.PluginConfig.Config.sytaZo.ScreensConfigWindow;
 using GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules;
 
 namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo;

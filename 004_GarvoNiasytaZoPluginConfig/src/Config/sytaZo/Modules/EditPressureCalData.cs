@@ -9,7 +9,6 @@ using GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules.WizardBAROCalibration;
 using GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules.WizardPressureCalibration;
 using GarvoNia.Modules.sytaZoModules;
 using System.Collections.Generic;
-using GarvoNia.Configuration;
 
 namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules
 {

@@ -22,7 +22,7 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules.WizardPressureCalib
         private Unit.Units _defaultUnit = Unit.Units.mmHg;
 
         /// <summary>
-        /// recommendedSetPoint is in mmHg. It seeds the applied text and is also the key this
+        /// recommendedSetPoint is in PSI. It seeds the applied text and is also the key this
         /// step's point is stored under.
         /// </summary>
         public WizardPressureCalibrationSetPoint(String title, String instructions, double recommendedSetPoint, Unit.Units defaultUnit)
@@ -71,7 +71,7 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules.WizardPressureCalib
             // shows 123.5.
             if (_tbApplied.Text.Length == 0)
             {
-                var f = (float)Unit.Convert(_recommendedSetPoint,Unit.Units.mmHg,unit.Value);
+                var f = (float)Unit.Convert(_recommendedSetPoint,Unit.Units.PSI,unit.Value);
                 _tbApplied.Text = Math.Round(f, _module.GetPrecision(unit.Value)).ToString();
             }
 
@@ -182,11 +182,11 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules.WizardPressureCalib
                 SortedList<double, SetPoint> items = WizardProps["DataPoints"] as SortedList<double, SetPoint>;
 
                 SetPoint set = new SetPoint();
-                // Both values are converted from the selected unit to mmHg, so stored points share
+                // Both values are converted from the selected unit to PSI, so stored points share
                 // one unit. Keying by _recommendedSetPoint makes a revisit replace this step's
                 // point instead of adding another.
-                set.actual = Unit.Convert(Convert.ToDouble(_tbApplied.Text), ((Unit)_cbUnits.SelectedItem).Value, Unit.Units.mmHg);
-                set.displayed = Unit.Convert(Convert.ToDouble(_tbIndicated.Text), ((Unit)_cbUnits.SelectedItem).Value, Unit.Units.mmHg);
+                set.actual = Unit.Convert(Convert.ToDouble(_tbApplied.Text), ((Unit)_cbUnits.SelectedItem).Value, Unit.Units.PSI);
+                set.displayed = Unit.Convert(Convert.ToDouble(_tbIndicated.Text), ((Unit)_cbUnits.SelectedItem).Value, Unit.Units.PSI);
 
                 items[_recommendedSetPoint] = set;
             }
