@@ -20,6 +20,7 @@ namespace GarvoNia.Simulator
             Enabled = true;
             Pressure = 0.0;
             Temperature = 23.5;
+            SwitchOpenVoltage = 4.98;
             if (type != Module.ModuleTypes.Empty)
             {
                 Settings[Prop.MessageStore] = string.Empty;
@@ -113,6 +114,11 @@ namespace GarvoNia.Simulator
         public bool SwitchClosed { get; set; }
 
         /// <summary>
+        /// What the MA20 switch input reads while open, volts.
+        /// </summary>
+        public double SwitchOpenVoltage { get; set; }
+
+        /// <summary>
         /// The module's settings as the unit stores them.
         /// </summary>
         public readonly Dictionary<Prop, object> Settings = new Dictionary<Prop, object>();
@@ -160,7 +166,7 @@ namespace GarvoNia.Simulator
                     unit = quantity;
                     if (quantity == 1)
                         return SwitchClosed ? 0.4f : 1.0e6f;
-                    return (float)(((SwitchClosed ? 0.02 : 4.98) + Setting(Prop.SwitchOffset)) * Setting(Prop.SwitchUserspan));
+                    return (float)(((SwitchClosed ? 0.02 : SwitchOpenVoltage) + Setting(Prop.SwitchOffset)) * Setting(Prop.SwitchUserspan));
             }
             throw new InvalidOperationException(string.Format("Slot {0} has no sensor", Slot));
         }
