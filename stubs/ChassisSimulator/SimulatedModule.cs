@@ -77,6 +77,7 @@ namespace GarvoNia.Simulator
                     ProductId = ProductIDs.DEFAULT_MODULE_BARO;
                     Model = "Unknown";
                     FirmwareCorrupt = true;
+                    Settings[Prop.DefaultUnit] = (int)Unit.Units.PSI;
                     break;
                 default:
                     ProductId = ProductIDs.Unknown;

@@ -8,7 +8,7 @@ namespace GarvoNia.Tests
 {
     /// <summary>
     /// Plays the user in the modal dialogs a page opens: each step waits until a form of its type
-    /// is the newest visible form (and, if given, until it is ready), then acts on it from the
+    /// is the newest visible window (and, if given, until it is ready), then acts on it from the
     /// message loop. A failing step or the timeout closes the open dialogs, so a test fails instead
     /// of hanging.
     /// </summary>
@@ -84,7 +84,7 @@ namespace GarvoNia.Tests
             Form newest = null;
             foreach (Form form in Application.OpenForms)
             {
-                if (form.Visible)
+                if (form.Visible && form.TopLevel)
                     newest = form;
             }
             if (_failed || DateTime.Now > _deadline)
