@@ -43,7 +43,6 @@ namespace GarvoNia.sytaZo.PluginConfig
             // 
             this.tableLayoutPanel1.AutoSize = true;
             this.tableLayoutPanel1.ColumnCount = 3;
-            this.tableLayoutPanel1.Dock = DockStyle.Fill;
             this.tableLayoutPanel1.Padding = new Padding(6);
             this.tableLayoutPanel1.RowCount = 5;
             this.tableLayoutPanel1.Controls.Add(Caption("Model:"), 0, 0);

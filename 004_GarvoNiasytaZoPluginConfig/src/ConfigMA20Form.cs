@@ -90,7 +90,6 @@ namespace GarvoNia.sytaZo.PluginConfig
             // 
             this.tableLayoutPanel1.AutoSize = true;
             this.tableLayoutPanel1.ColumnCount = 4;
-            this.tableLayoutPanel1.Dock = DockStyle.Fill;
             this.tableLayoutPanel1.Padding = new Padding(6);
             this.tableLayoutPanel1.RowCount = 7;
             this.tableLayoutPanel1.Controls.Add(Caption("Model:"), 0, 0);
@@ -172,8 +171,8 @@ namespace GarvoNia.sytaZo.PluginConfig
             // groupBox1
             // 
             groupBox1.AutoSize = true;
+            groupBox1.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             groupBox1.Controls.Add(_tableCalData);
-            groupBox1.Dock = DockStyle.Fill;
             groupBox1.Name = "groupBox1";
             groupBox1.Text = "Calibration";
             // 
@@ -181,7 +180,7 @@ namespace GarvoNia.sytaZo.PluginConfig
             // 
             _tableCalData.AutoSize = true;
             _tableCalData.ColumnCount = 4;
-            _tableCalData.Dock = DockStyle.Fill;
+            _tableCalData.Location = new Point(6, 19);
             _tableCalData.RowCount = 6;
             _tableCalData.Controls.Add(Caption("Calibrated On:"), 0, 0);
             _tableCalData.Controls.Add(this._lblCalOn, 1, 0);

@@ -89,24 +89,28 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo
             // 
             this._listScreens.Location = new Point(12, 12);
             this._listScreens.Name = "_listScreens";
-            this._listScreens.Size = new Size(348, 330);
+            this._listScreens.Size = new Size(372, 330);
             this._listScreens.CheckStateChanged += new EventHandler(this._listScreens_CheckStateChanged);
             // 
             // _btnUp
             // 
             this._btnUp.Image = Resources.UP_icon;
-            this._btnUp.Location = new Point(372, 12);
+            this._btnUp.Location = new Point(396, 12);
             this._btnUp.Name = "_btnUp";
-            this._btnUp.Size = new Size(48, 48);
+            this._btnUp.Size = new Size(64, 64);
+            this._btnUp.Text = "Up";
+            this._btnUp.TextImageRelation = TextImageRelation.ImageAboveText;
             this._btnUp.UseVisualStyleBackColor = true;
             this._btnUp.Click += new EventHandler(this._btnUp_Click);
             // 
             // _btnDown
             // 
             this._btnDown.Image = Resources.DOWN_icon;
-            this._btnDown.Location = new Point(372, 66);
+            this._btnDown.Location = new Point(396, 82);
             this._btnDown.Name = "_btnDown";
-            this._btnDown.Size = new Size(48, 48);
+            this._btnDown.Size = new Size(64, 64);
+            this._btnDown.Text = "Down";
+            this._btnDown.TextImageRelation = TextImageRelation.ImageAboveText;
             this._btnDown.UseVisualStyleBackColor = true;
             this._btnDown.Click += new EventHandler(this._btnDown_Click);
             // 
@@ -122,7 +126,7 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo
             // _btnOK
             // 
             this._btnOK.DialogResult = DialogResult.OK;
-            this._btnOK.Location = new Point(264, 354);
+            this._btnOK.Location = new Point(304, 354);
             this._btnOK.Name = "_btnOK";
             this._btnOK.Size = new Size(75, 23);
             this._btnOK.Text = "OK";
@@ -131,7 +135,7 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo
             // _btnCancel
             // 
             this._btnCancel.DialogResult = DialogResult.Cancel;
-            this._btnCancel.Location = new Point(345, 354);
+            this._btnCancel.Location = new Point(385, 354);
             this._btnCancel.Name = "_btnCancel";
             this._btnCancel.Size = new Size(75, 23);
             this._btnCancel.Text = "Cancel";
@@ -142,7 +146,7 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo
             this.AcceptButton = this._btnOK;
             this.AutoScaleMode = AutoScaleMode.Font;
             this.CancelButton = this._btnCancel;
-            this.ClientSize = new Size(432, 389);
+            this.ClientSize = new Size(472, 389);
             this.Controls.Add(this._listScreens);
             this.Controls.Add(this._btnUp);
             this.Controls.Add(this._btnDown);
