@@ -87,6 +87,7 @@ namespace GarvoNia.Tests
                 {
                     Assert.Equal("PM 100PSI", Control<Label>(page, "_lblModel").Text);
                     Assert.Equal("Valid", Control<Label>(page, "_lblFirmwareState").Text);
+                    Assert.False(chassis.HasChanges);
                     CheckedListBox units = Control<CheckedListBox>(page, "_clbEnabledUnits");
                     units.SetItemChecked(units.Items.IndexOf(new Unit(Unit.Units.bar)), false);
                     Assert.DoesNotContain(new Unit(Unit.Units.bar), pressure.EnabledUnits);
