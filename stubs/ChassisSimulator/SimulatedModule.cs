@@ -20,6 +20,7 @@ namespace GarvoNia.Simulator
             Enabled = true;
             Pressure = 0.0;
             Temperature = 23.5;
+            SwitchOpenVoltage = 4.98;
             if (type != Module.ModuleTypes.Empty)
             {
                 Settings[Prop.MessageStore] = string.Empty;
@@ -76,6 +77,7 @@ namespace GarvoNia.Simulator
                     ProductId = ProductIDs.DEFAULT_MODULE_BARO;
                     Model = "Unknown";
                     FirmwareCorrupt = true;
+                    Settings[Prop.DefaultUnit] = (int)Unit.Units.PSI;
                     break;
                 default:
                     ProductId = ProductIDs.Unknown;
@@ -111,6 +113,11 @@ namespace GarvoNia.Simulator
         /// The MA20 switch input is closed (connected to ground).
         /// </summary>
         public bool SwitchClosed { get; set; }
+
+        /// <summary>
+        /// What the MA20 switch input reads while open, volts.
+        /// </summary>
+        public double SwitchOpenVoltage { get; set; }
 
         /// <summary>
         /// The module's settings as the unit stores them.
@@ -160,7 +167,7 @@ namespace GarvoNia.Simulator
                     unit = quantity;
                     if (quantity == 1)
                         return SwitchClosed ? 0.4f : 1.0e6f;
-                    return (float)(((SwitchClosed ? 0.02 : 4.98) + Setting(Prop.SwitchOffset)) * Setting(Prop.SwitchUserspan));
+                    return (float)(((SwitchClosed ? 0.02 : SwitchOpenVoltage) + Setting(Prop.SwitchOffset)) * Setting(Prop.SwitchUserspan));
             }
             throw new InvalidOperationException(string.Format("Slot {0} has no sensor", Slot));
         }
