@@ -44,15 +44,15 @@ namespace GarvoNia.Tests
 
     /// <summary>
     /// Mono has no WPF and so cannot load DownloadChassisRunsForm, whose RecordDialog and
-    /// ExportWaitDialog fields are WPF windows. The exports and the time formats need that type, so
-    /// their tests run only where WPF is.
+    /// ExportWaitDialog fields are WPF windows, nor CrystalControl's App, where the update download
+    /// finds its folders. The tests that need those types run only where WPF is.
     /// </summary>
     public sealed class WpfFactAttribute : FactAttribute
     {
         public WpfFactAttribute()
         {
             if (Type.GetType("System.Windows.Window, PresentationFramework, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35") == null)
-                Skip = "DownloadChassisRunsForm does not load without WPF";
+                Skip = "Needs WPF, which Mono lacks";
         }
     }
 

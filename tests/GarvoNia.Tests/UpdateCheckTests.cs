@@ -1,6 +1,8 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using GarvoNia.Chassis.Common;
 using GarvoNia.Chassis.Common.Util;
@@ -75,6 +77,26 @@ namespace GarvoNia.Tests
             again.Add("BARO");
             again.CheckForUpdates();
             Assert.Equal(ProductIDs.BARO, Assert.Single(again.FirmwareUpdateList).productID);
+        }
+
+        [WpfFact]
+        public void AResumedDownloadIsCheckedAndThenListedByTheFirmwareManager()
+        {
+            typeof(BackgroundUpdateCheck).Assembly.GetType("GarvoNia.CrystalControl.App")
+                .GetField("FirmwarePath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, _firmware + Path.DirectorySeparatorChar);
+            byte[] release = File.ReadAllBytes(Path.Combine(_releases, "PM_3_09.hex"));
+            File.WriteAllBytes(Path.Combine(_firmware, "PM_3_09.hex.tmp"), release.Take(release.Length / 2).ToArray());
+            FirmwareManager manager = Scan(_firmware);
+            BackgroundUpdateCheck check = new BackgroundUpdateCheck(manager);
+            check.Add("PM");
+            check.CheckForUpdates();
+            ManualResetEvent done = new ManualResetEvent(false);
+            check.DownloadComplete += (s, e) => done.Set();
+            check.DownloadAllAsync();
+
+            Assert.True(done.WaitOne(20000));
+            Assert.Equal(release, File.ReadAllBytes(Path.Combine(_firmware, "PM_3_09.hex")));
+            Assert.True(Simulator.WaitFor(() => manager.GetFirmwareList(ProductIDs.PM).Last().ToString() == "3.09"));
         }
     }
 }
