@@ -92,15 +92,6 @@ namespace GarvoNia.sytaZo.PluginConfig
             this.PerformLayout();
         }
 
-        private static Label Caption(string text)
-        {
-            Label label = new Label();
-            label.Anchor = AnchorStyles.Left;
-            label.AutoSize = true;
-            label.Text = text;
-            return label;
-        }
-
         #endregion
 
         public override bool Init(ModulesytaZo module, FirmwareManager firmwareManager)

@@ -240,15 +240,6 @@ namespace GarvoNia.sytaZo.PluginConfig
             this.PerformLayout();
         }
 
-        private static Label Caption(string text)
-        {
-            Label label = new Label();
-            label.Anchor = AnchorStyles.Left;
-            label.AutoSize = true;
-            label.Text = text;
-            return label;
-        }
-
         #endregion
 
         public override bool Init(ModulesytaZo module, FirmwareManager firmwareManager)
@@ -265,16 +256,7 @@ namespace GarvoNia.sytaZo.PluginConfig
                 _tbMessageStore.Text = _module.MessageStore;
                 ShowCalData();
 
-                _clbEnabledUnits.Items.Clear();
-                foreach (Unit unit in _module.AvailableUnits)
-                {
-                    unit.StringMode = Unit.ToStringMode.UnitNameOnly;
-                    int index = _clbEnabledUnits.Items.Add(unit);
-                    if (_module.EnabledUnits.Contains(unit))
-                    {
-                        _clbEnabledUnits.SetItemChecked(index, true);
-                    }
-                }
+                ShowEnabledUnits(_clbEnabledUnits, _module);
                 AvailableFirmwareChanged();
                 success = true;
             }
@@ -364,25 +346,7 @@ namespace GarvoNia.sytaZo.PluginConfig
 
         private void _clbEnabledUnits_ItemCheck(object sender, ItemCheckEventArgs e)
         {
-            // At least one unit stays enabled; ItemCheck comes before the change is applied.
-            if (_clbEnabledUnits.CheckedIndices.Count == 1 && e.NewValue == CheckState.Unchecked)
-            {
-                e.NewValue = CheckState.Checked;
-            }
-            // Init adds the items one by one; the module's list is rebuilt only once all are there.
-            if (_clbEnabledUnits.Items.Count == _module.AvailableUnits.Count)
-            {
-                System.Collections.Generic.List<Unit> units = new System.Collections.Generic.List<Unit>();
-                for (int i = 0; i < _clbEnabledUnits.Items.Count; i++)
-                {
-                    if ((i != e.Index && _clbEnabledUnits.GetItemChecked(i))
-                        || (i == e.Index && e.NewValue == CheckState.Checked))
-                    {
-                        units.Add((Unit)_clbEnabledUnits.Items[i]);
-                    }
-                }
-                _module.EnabledUnits = units;
-            }
+            EnabledUnitsItemCheck(_clbEnabledUnits, _module, e);
         }
 
         private void _tbMessageStore_TextChanged(object sender, EventArgs e)

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using GarvoNia.Chassis.Common.Util;
+using GarvoNia.Common;
 using GarvoNia.Common.Util;
 using GarvoNia.Modules.sytaZoModules;
 using GarvoNia.sytaZo.Plugin;
@@ -37,6 +39,61 @@ namespace GarvoNia.sytaZo.PluginConfig
         }
 
         #endregion
+
+        /// <summary>
+        /// A fixed row caption of a module page.
+        /// </summary>
+        protected static Label Caption(string text)
+        {
+            Label label = new Label();
+            label.Anchor = AnchorStyles.Left;
+            label.AutoSize = true;
+            label.Text = text;
+            return label;
+        }
+
+        /// <summary>
+        /// Lists the module's units, showing only their names, with the enabled ones checked.
+        /// </summary>
+        protected static void ShowEnabledUnits(CheckedListBox list, ModulesytaZo module)
+        {
+            list.Items.Clear();
+            foreach (Unit unit in module.AvailableUnits)
+            {
+                unit.StringMode = Unit.ToStringMode.UnitNameOnly;
+                int index = list.Items.Add(unit);
+                if (module.EnabledUnits.Contains(unit))
+                {
+                    list.SetItemChecked(index, true);
+                }
+            }
+        }
+
+        /// <summary>
+        /// ItemCheck of an enabled-units list: at least one unit stays enabled, and the module's
+        /// units are set from the list once ShowEnabledUnits has added them all. ItemCheck comes
+        /// before the change is applied, so the changed item is judged by e.NewValue.
+        /// </summary>
+        protected static void EnabledUnitsItemCheck(CheckedListBox list, ModulesytaZo module, ItemCheckEventArgs e)
+        {
+            if (list.CheckedIndices.Count == 1 && e.NewValue == CheckState.Unchecked)
+            {
+                e.NewValue = CheckState.Checked;
+            }
+            if (list.Items.Count == module.AvailableUnits.Count)
+            {
+                List<Unit> units = new List<Unit>();
+                for (int i = 0; i < list.Items.Count; i++)
+                {
+                    if ((i != e.Index && list.GetItemChecked(i))
+                        || (i == e.Index && e.NewValue == CheckState.Checked))
+                    {
+                        units.Add((Unit)list.Items[i]);
+                    }
+                }
+                module.EnabledUnits = units;
+            }
+        }
 
         public override void Deinit()
         {
