@@ -9,11 +9,11 @@ namespace GarvoNia.Chassis.Common
 {
     /// <summary>
     /// Finds chassis on the serial ports and simulated ones on TCP ports 3210 to 3213 of this
-    /// machine, on a background thread, and keeps one object per unit. A scan pass first reports
-    /// Removed and EventOut for each unit of the last pass that no longer answers, then Started
-    /// and Scanning, then for each unit found Added, Changed and ScanOkay, Error for each port
-    /// where none answered (and EventOut for a unit seen there before), and Complete; a pass
-    /// stopped early ends with Initialized instead. Events come from the scanning thread.
+    /// machine, on a background thread, and keeps one object per unit. A scan pass first asks the
+    /// units of the last pass again and reports Removed and EventOut for each that no longer
+    /// answers, then Started and Scanning, then for each unit found Added, Changed and ScanOkay,
+    /// Error for each other port where none answered, and Complete; a pass stopped early ends
+    /// with Initialized instead. Events come from the scanning thread.
     /// </summary>
     public class ChassisManager
     {
@@ -210,39 +210,28 @@ namespace GarvoNia.Chassis.Common
             {
                 if (_stop)
                     return false;
-                ChassisBase known;
+                // A unit kept from the last pass answered just above; other ports are probed.
+                ChassisBase found;
                 lock (_sync)
-                    known = _units.Find(c => c.GetPortName() == portName);
-
-                ChassisBase found = null;
-                foreach (Type type in _scanFilter.ToArray())
-                {
-                    ChassisBase candidate = (known != null && known.GetType() == type) ? known : (ChassisBase)Activator.CreateInstance(type, portName);
-                    if (candidate.Identify())
-                    {
-                        found = candidate;
-                        break;
-                    }
-                }
-
+                    found = _units.Find(c => c.GetPortName() == portName);
                 if (found == null)
                 {
-                    if (known != null)
+                    foreach (Type type in _scanFilter.ToArray())
                     {
-                        lock (_sync)
-                            _units.Remove(known);
-                        OnChassisEvent(ChassisEventArgs.ChassisEvent.EventOut, known);
+                        ChassisBase candidate = (ChassisBase)Activator.CreateInstance(type, portName);
+                        if (candidate.Identify())
+                        {
+                            found = candidate;
+                            break;
+                        }
                     }
-                    OnScanEvent(ScanStatus.Error, known != null ? known.PortName : portName);
-                    continue;
-                }
-                if (found != known)
-                {
+                    if (found == null)
+                    {
+                        OnScanEvent(ScanStatus.Error, portName);
+                        continue;
+                    }
                     lock (_sync)
-                    {
-                        _units.Remove(known);
                         _units.Add(found);
-                    }
                 }
                 OnChassisEvent(ChassisEventArgs.ChassisEvent.Added, found);
                 OnChassisEvent(ChassisEventArgs.ChassisEvent.Changed, found);
