@@ -111,6 +111,20 @@ namespace GarvoNia.Tests
         }
 
         [Fact]
+        public void QueuedFirmwareIsDroppedByANewConnection()
+        {
+            using (Simulator sim = new Simulator())
+            {
+                ChassissytaZo chassis = sim.Connect();
+                chassis.AddFirmware(Firmware(ProductIDs.sytaZo, 14, 5, 0));
+                chassis.Disconnect();
+                Assert.True(chassis.Connect(true, true));
+                Assert.False(chassis.HasFirmwareUpdateChanges());
+                Assert.False(chassis.HasChanges);
+            }
+        }
+
+        [Fact]
         public void AUnitWithCorruptFirmwareIsFoundAsBootstrapAndComesUpAfterAnUpdate()
         {
             SimulatedChassis unit = new SimulatedChassis(3210);

@@ -276,6 +276,9 @@ namespace GarvoNia.Chassis
                     return false;
                 }
                 ResetRuns(_info);
+                if (readSettings)
+                    lock (_sync)
+                        ClearFirmware();
                 if (State == ChassisState.Connected)
                 {
                     if (readSettings)

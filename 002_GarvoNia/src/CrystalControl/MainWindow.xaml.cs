@@ -594,6 +594,7 @@ namespace GarvoNia.CrystalControl
                     this._btnUpdateGauge.Visibility = Visibility.Hidden;
                     // After a drop, plugins are torn down and the selection panel is shown. Then a
                     // new scan starts.
+                    this._appMode = AppMode.SelectGauges;
                     this.DisconnectChassis(this._selectGauges);
                     CrystalControlCommands.FindGauges.Execute(null, this);
                     break;
