@@ -1603,7 +1603,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
         }
         private delegate void HideExportDialogDelegate();
         /// <summary>
-        /// Downloads are suspended here, and HideExportDialog resumes them.
+        /// Downloads are suspended here; HideExportDialog resumes them, as do the missing-template returns.
         /// </summary>
         private void btnExport_Click(object sender, EventArgs e)
         {
@@ -1672,6 +1672,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
                             {
                                 _exportTimer.Stop();
                                 CrystalMessageBox.Show(ref _crystalMessageBox, "The Excel Template file is missing.\nPlease choose a new Excel Template by selecting \"Tools->Settings...\"");                                                                       
+                                _chassis.SuspendDownloads = false;
                                 return;
                             }
 
@@ -1707,6 +1708,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
                                 _exportTimer.Stop();
 
                                 CrystalMessageBox.Show(ref _crystalMessageBox, "The Excel Template file is missing.\nPlease choose a new Excel Template by selecting \"Tools->Settings...\"");                                                                       
+                                _chassis.SuspendDownloads = false;
                                 return;
                             }
 
@@ -1903,7 +1905,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
 
                             if (_rightModuleTitle == null)
                             {
-                                _rightModuleTitle = new TextObj("", 1, 0.04, CoordType.XScaleYChartFraction, AlignH.Right,
+                                _rightModuleTitle = new TextObj("", 1, 0.04, CoordType.ChartFraction, AlignH.Right,
                                                                AlignV.Center);
                                 bAddGraph = true;
                             }
@@ -2011,10 +2013,14 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
         }
 
         /// <summary>
-        /// Closes any open dialogs, stops polling and detaches the timer handler.
+        /// Closes any open dialogs, stops polling and detaches the timer, chassis and settings handlers.
         /// </summary>
         private void DownloadChassisRunsForm_FormClosing(object sender, FormClosingEventArgs e)
         {
+            _chassis.PropertyChanged -= ChassisPropertyChangeHandler;
+            _chassis.UploadEvent -= _chassis_UploadEvent;
+            _settings.PropertyChanged -= settings_PropertyChanged;
+
             if (_recordDialog != null)
             {
                 _recordDialog.Close();
