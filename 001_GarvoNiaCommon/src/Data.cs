@@ -568,6 +568,10 @@ namespace GarvoNia.Common
 					unitEnum = Unit.Units.mA4_20Percent;
 					break;
 
+				case "% 10-50ma":
+					unitEnum = Unit.Units.mA10_50Percent;
+					break;
+
 				case "vdc":
 					unitEnum = Unit.Units.VDC;
 					break;

@@ -47,9 +47,13 @@ namespace GarvoNia.Tests
             using (WizardForm wizard = new WizardForm())
             {
                 wizard.AddStep(new Step("First", false, log));
-                wizard.AddStep(new Step("Second", true, log));
+                wizard.AddStep(new Step("Second", true, log) { Size = new System.Drawing.Size(600, 400) });
                 wizard.Show();
                 Application.DoEvents();
+                // The form grows around the largest step and keeps the buttons below it.
+                Control panel = wizard.Controls.Find("_panelStep", true)[0];
+                Assert.Equal(400, panel.Height);
+                Assert.Equal(351 - 300, wizard.ClientSize.Height - panel.Bottom);
                 Assert.Equal("First", wizard.Text);
                 Assert.False(ButtonNamed(wizard, "_btnBack").Enabled);
                 Assert.Equal("&Next >", ButtonNamed(wizard, "_btnNextFinish").Text);

@@ -404,12 +404,15 @@ namespace GarvoNia.Common.Communication
 
             while (!done)
             {
-                // Count is read and the range removed without taking the _receiveQ lock.
+                // Count is read without the lock, as in ReadByte; the range is taken under it.
                 if (_receiveQ.Count >= numBytes)
                 {
-                    bytesRead = _receiveQ.GetRange(0, numBytes).ToArray();
+                    lock (_receiveQ)
+                    {
+                        bytesRead = _receiveQ.GetRange(0, numBytes).ToArray();
 
-                    _receiveQ.RemoveRange(0, numBytes);
+                        _receiveQ.RemoveRange(0, numBytes);
+                    }
 
                     done = true;
                 }
@@ -682,6 +685,7 @@ namespace GarvoNia.Common.Communication
 
                                     case 2:
                                         // Not escaped, it's a extraneous XON passed by accident
+                                        receiveQ.RemoveRange(0, 2);
                                         continue;
 
                                     case 3:
@@ -695,7 +699,8 @@ namespace GarvoNia.Common.Communication
                                         receiveQ.RemoveRange(0, 2);
                                         break;
                                     default:
-                                        // something's wrong
+                                        // something's wrong: the escape and its code are dropped
+                                        receiveQ.RemoveRange(0, 2);
                                         break;
                                 }
                             }
@@ -868,6 +873,10 @@ namespace GarvoNia.Common.Communication
                         {
                             _port.Close();
                             Open();
+                        }
+                        else
+                        {
+                            _port.BaudRate = value;
                         }
                     }
                     catch (ArgumentOutOfRangeException)

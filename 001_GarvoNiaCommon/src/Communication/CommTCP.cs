@@ -240,6 +240,8 @@ namespace GarvoNia.Common.Communication
                         _retriesLeft--;
                         if (_retriesLeft >= 0)
                         {
+                            // The next attempt waits ReconnectDelay from this one.
+                            _swTimeSinceLastRetry.Restart();
                             _tcpClient = new TcpClient();
                             _tcpClient.ReceiveTimeout = this.ReadTimeout;
                             _tcpClient.SendTimeout = this.WriteTimeout;
@@ -403,14 +405,12 @@ namespace GarvoNia.Common.Communication
                 if (readBytes[i] != 0xff)
                 {
                     outList.Add(b);
-                    // The bounds checks use the array length rather than numBytes, so bytes past
-                    // the received count may be examined.
-                    if (b == 0x0d && i <= readBytes.Length - 2 && readBytes[i + 1] == 0x00)
+                    if (b == 0x0d && i <= numBytes - 2 && readBytes[i + 1] == 0x00)
                         i++;
                     continue;
                 }
 
-                if (i == readBytes.Length - 1)
+                if (i == numBytes - 1)
                 {
                     leftover.Add(b);    // Incomplete telnet command!
                     continue;
@@ -425,7 +425,7 @@ namespace GarvoNia.Common.Communication
                     case 0xfc:  //. IAC WONT
                     case 0xfd:  //. IAC DO
                     case 0xfe:  //. IAC DONT
-                        if (i == readBytes.Length - 1)
+                        if (i == numBytes - 1)
                         {
                             leftover.Add(b);  // Incomplete telnet command!
                         }
@@ -576,8 +576,8 @@ namespace GarvoNia.Common.Communication
 
         /// <summary>
         /// Skips leading whitespace, then waits until minChars bytes are queued and reads up to the
-        /// first CR or LF, which is included in the result. The timeout restarts whenever bytes are
-        /// queued, so a steady trickle keeps the read waiting.
+        /// first CR or LF, which is included in the result. The timeout restarts whenever more bytes
+        /// are queued, so a steady trickle keeps the read waiting.
         /// </summary>
         public override string Read(int minChars, int maxChars)
         {
@@ -596,6 +596,7 @@ namespace GarvoNia.Common.Communication
 
             LANMEREXStopwatch sw = LANMEREXStopwatch.StartNew();
             bool hasNewLine = false;
+            int queuedCount = _readQ.Count;
             do
             {
                 if (_readQ.Count >= minChars)
@@ -603,7 +604,7 @@ namespace GarvoNia.Common.Communication
                     lock (_readQ)
                     {
                         while (_readQ.Count > 0
-                               && resultBytes.Count <= maxChars
+                               && resultBytes.Count < maxChars
                                && !hasNewLine)
                         {
                             var valRead = _readQ.Dequeue();
@@ -616,8 +617,11 @@ namespace GarvoNia.Common.Communication
                 else
                 {
                     System.Threading.Thread.Sleep(10);
-                    if (_readQ.Count > 0)
+                    if (_readQ.Count > queuedCount)
+                    {
+                        queuedCount = _readQ.Count;
                         sw.Restart();
+                    }
                 }
                 if (ReadTimeout < sw.ElapsedMilliseconds)
                 {

@@ -306,7 +306,7 @@ namespace GarvoNia.Common.Communication
         }
 
         /// <summary>
-        /// Remove the indicated client (somewhere) from the _clients list.
+        /// Remove the indicated client (somewhere) from the _clients list and close its connection.
         /// </summary>
         /// <param name="client"></param>
         private void RemoveClient(Client client)
@@ -321,6 +321,7 @@ namespace GarvoNia.Common.Communication
                     {
                         RaiseDisconnectedEvent(client);
                         _clients.Remove(client);
+                        client.client.Close();
                         Console.WriteLine("Removing client");
                     }
                 }
@@ -440,9 +441,10 @@ namespace GarvoNia.Common.Communication
 		{
 			if (_listener != null)
 			{
+                TcpClient client = null;
                 try
                 {
-                    TcpClient client = _listener.EndAcceptTcpClient(ar);
+                    client = _listener.EndAcceptTcpClient(ar);
 
                     // A rejected client gets the full message and is closed without raising any
                     // event.
@@ -472,6 +474,10 @@ namespace GarvoNia.Common.Communication
                 catch (Exception ex)
                 #pragma warning restore 168
                 {
+                    // A client that could not be told the server is full, or not started, is
+                    // closed here.
+                    if (client != null)
+                        client.Close();
                 }
                 finally
                 {

@@ -128,13 +128,11 @@ namespace GarvoNia.Common.Util
 
         public override void Write(Object o)
         {
-            WriteDateTime();
             base.Write(o);
         }
 
         public override void Write(Object o, String category)
         {
-            WriteDateTime();
             base.Write(o, category);
         }
 
@@ -146,19 +144,16 @@ namespace GarvoNia.Common.Util
 
         public override void Write(String message, String category)
         {
-            WriteDateTime();
             base.Write(message, category);
         }
 
         public override void WriteLine(Object o)
         {
-            WriteDateTime();
             base.WriteLine(o);
         }
 
         public override void WriteLine(Object o, String category)
         {
-            WriteDateTime();
             base.WriteLine(o, category);
         }
 
@@ -170,7 +165,6 @@ namespace GarvoNia.Common.Util
 
         public override void WriteLine(String message, String category)
         {
-            WriteDateTime();
             base.WriteLine(message, category);
         }
     }

@@ -111,7 +111,16 @@ namespace GarvoNia.Common.Util
                             while (_eventsToLog.Count > 0)
                             {
                                 item = _eventsToLog.Dequeue();
-                                _eventLog.WriteEntry(item.Message, item.Type, item.ID, item.Category);
+                                // An entry that cannot be written is reported, and the worker
+                                // goes on with the next one.
+                                try
+                                {
+                                    _eventLog.WriteEntry(item.Message, item.Type, item.ID, item.Category);
+                                }
+                                catch (Exception except)
+                                {
+                                    Trace.TraceError(except.Message);
+                                }
                                 // Used entries go back to the free queue so later calls reuse them
                                 // instead of allocating.
                                 lock (lckQ = _freeParams)

@@ -129,7 +129,7 @@ namespace GarvoNia.Common.Util
 			ERROR_PROGRAM			= -10,
 			ERROR_HEX_CHECKSUM	    = -11,
 			ERROR_CHECKSUMS		    = -12,
-			ERROR_GENERATE_CHECKSUMS= 13,
+			ERROR_GENERATE_CHECKSUMS= -13,
 			ERROR_FILL				= -14,
 			ERROR_OPEN				= -15,
 			ERROR_UNSUPPORTED		= -16,
@@ -361,8 +361,8 @@ namespace GarvoNia.Common.Util
 							// Get the version
 							v = _fm_version();
 							// If the version query fails, this failing result replaces the connect
-							// result, so the finally block releases the mutex and the caller sees
-							// an error.
+							// result, so the connection is closed again, the finally block releases
+							// the mutex and the caller sees an error.
 							results = (SResults)Marshal.PtrToStructure(v, typeof(SResults));
 						
 							if(Succeeded(results))
@@ -372,6 +372,8 @@ namespace GarvoNia.Common.Util
 							else
 							{
 								// Serious trouble, drop out.
+								_fm_disconnect();
+								_connected = false;
 								break;
 							}
 							

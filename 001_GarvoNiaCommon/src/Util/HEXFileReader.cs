@@ -54,9 +54,10 @@ namespace GarvoNia.Common.Util
         {
             decompressedSize = 0;
             Stream hexStream = null;
+            ZipFile zipFile = null;
             try
             {
-                ZipFile zipFile = new ZipFile(strFileName);
+                zipFile = new ZipFile(strFileName);
 
                 for (int i = 0; i < zipFile.Count; i++)
 			    {
@@ -65,12 +66,20 @@ namespace GarvoNia.Common.Util
                     if (theEntry.IsFile && (theEntry.CanDecompress) && (theEntry.Name.EndsWith(".hex")))
                     {
                         decompressedSize = theEntry.Size;
-                        hexStream = zipFile.GetInputStream(i);
+                        // The entry is copied out, so the zip file can be closed below.
+                        hexStream = new MemoryStream();
+                        zipFile.GetInputStream(i).CopyTo(hexStream);
+                        hexStream.Position = 0;
                         break;
                     }
 			    }
             }
             catch (Exception) { }
+            finally
+            {
+                if (zipFile != null)
+                    zipFile.Close();
+            }
 
             return hexStream;
         }
@@ -172,7 +181,9 @@ namespace GarvoNia.Common.Util
         public bool Read(string strFileName)
         {
             bool bSuccess = false;
+            bool bInvalidLine = false;
             int  nLineNumber = 0;
+            int  nEndOffset = 0;
 
             _baseAddress = 0; //address of first address
             _currentAddress = 0;
@@ -246,34 +257,41 @@ namespace GarvoNia.Common.Util
 
                                     _currentAddress += record.data.Length;
                                     _loadedBytes += record.data.Length;
+                                    nEndOffset = Math.Max(nEndOffset, _currentAddress - _baseAddress);
                                 }
                                 break;
                             case RecordType.EOFR:
-                                bSuccess = true;
-                                // Trims to the last written address. The buffer is sized by
+                                // A file with a bad line is not read successfully, even though
+                                // it ends properly.
+                                bSuccess = !bInvalidLine;
+                                // Trims to the highest written address. The buffer is sized by
                                 // position, not by _loadedBytes.
-                                Array.Resize(ref _bytes, _currentAddress-_baseAddress);
+                                Array.Resize(ref _bytes, nEndOffset);
                                 break;
                             case RecordType.ESAR:
                                 // Type 2 segment address. For example, data bytes 0x12 0x34 give
                                 // (0x1234 * 16) = 0x12340.
                                 int segmentBase = ((((int) record.data[0]) * 256) + record.data[1]) * 16;
+                                // Only the first segment moves the write position; a later one
+                                // leaves it, so a forward jump in the next data record fills the
+                                // gap with 0xFF.
                                 if(_currentAddress == 0 && _baseAddress == 0 && segmentBase != 0) {
-                                    _baseAddress = segmentBase;
+                                    _currentAddress = _baseAddress = segmentBase;
                                 }
-                                _currentAddress = _segmentAddress = segmentBase;
+                                _segmentAddress = segmentBase;
                                 break;
                             case RecordType.Invalid:
                                 bSuccess = false;
+                                bInvalidLine = true;
                                 break;
                             case RecordType.ELAR:
                                 // Type 4 upper 16 address bits. For example, bytes 0x00 0x08 give
                                 // 0x00080000.
                                 int elarSegmentBase = ((int) record.data[0] << 24) + ((int) record.data[1] << 16);
                                 if(_currentAddress == 0 && _baseAddress == 0 && elarSegmentBase != 0) {
-                                    _baseAddress = elarSegmentBase;
+                                    _currentAddress = _baseAddress = elarSegmentBase;
                                 }
-                                _currentAddress = _segmentAddress = elarSegmentBase;
+                                _segmentAddress = elarSegmentBase;
                                 break;
                             case RecordType.SLAR:
                                 _startAddress = ((int) record.data[0] << 24) + ((int) record.data[1] << 16)

@@ -94,7 +94,7 @@ namespace GarvoNia.Common.Util
             int secondsSince1970 = System.BitConverter.ToInt32(b, i + c_LinkerTimestampOffset);
             DateTime dt = new DateTime(1970, 1, 1, 0, 0, 0);
             dt = dt.AddSeconds(secondsSince1970);
-            dt = dt.AddHours(TimeZone.CurrentTimeZone.GetUtcOffset(dt).Hours);
+            dt = dt.Add(TimeZone.CurrentTimeZone.GetUtcOffset(dt));
             return dt;
         }
 
@@ -135,9 +135,13 @@ namespace GarvoNia.Common.Util
                 // check always leaves at least one character.
                 if (-1 != szResult.IndexOf(szDecimalSeperator))
                 {
-                    while (szResult.Length > 1 && (szResult.EndsWith("0") || szResult.EndsWith(szDecimalSeperator)))
+                    while (szResult.Length > 1 && szResult.EndsWith("0"))
                     {
                         szResult = szResult.Substring(0, szResult.Length - 1);
+                    }
+                    if (szResult.EndsWith(szDecimalSeperator))
+                    {
+                        szResult = szResult.Substring(0, szResult.Length - szDecimalSeperator.Length);
                     }
                 }
             }
@@ -392,7 +396,8 @@ namespace GarvoNia.Common.Util
                 value = Math.Round(value, digits);
             }
 
-            while ((dResolution > value) && (value != 0.0))
+            // No fewer than zero decimal places: a resolution above 1 gives 0.
+            while ((dResolution > value) && (value != 0.0) && (new_precision > 0))
             {
                 --new_precision;
                 value *= 10;

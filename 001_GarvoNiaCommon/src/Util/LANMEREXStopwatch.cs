@@ -48,8 +48,9 @@ namespace GarvoNia.Common.Util
         /// <summary>Stops the stopwatch.</summary>
         public void Stop()
         {
-            // A second Stop keeps the first stop time, so Elapsed does not grow while stopped.
-            if (_dtStop == DateTime.MinValue)
+            // A second Stop keeps the first stop time, so Elapsed does not grow while stopped. A
+            // watch that never started records no stop time.
+            if (_dtStart != DateTime.MinValue && _dtStop == DateTime.MinValue)
             {
                 _dtStop = DateTime.UtcNow;
             }

@@ -16,8 +16,8 @@ namespace GarvoNia.Common.Util
         public RunLogWriter(string strPath)
         {
             _dtStartRun = DateTime.Now;
-            // The file goes in the current directory; strPath is not used in the name.
-            _runLog = new StreamWriter(@"Run_" + _dtStartRun.ToString("yyyy-MM-dd-HH-mm-ss") + ".rl1", false);
+            // The file goes in the folder strPath.
+            _runLog = new StreamWriter(Path.Combine(strPath, @"Run_" + _dtStartRun.ToString("yyyy-MM-dd-HH-mm-ss") + ".rl1"), false);
             _runLog.AutoFlush = true;
             // Start time is taken again after the file opens, so elapsed times count from this
             // point.

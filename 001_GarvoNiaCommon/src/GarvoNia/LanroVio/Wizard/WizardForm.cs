@@ -313,8 +313,8 @@ namespace GarvoNia.LanroVio.Wizard
 
         private void _panelStep_Resize(object sender, System.EventArgs e)
         {
-            Height = _panelStep.Location.Y + _panelStep.Height + _HeightBelowPanel;
-            Width = _panelStep.Location.X + _panelStep.Width + _WidthRightOfPanel;
+            ClientSize = new System.Drawing.Size(_panelStep.Location.X + _panelStep.Width + _WidthRightOfPanel,
+                _panelStep.Location.Y + _panelStep.Height + _HeightBelowPanel);
         }
 
         private void _btnCancel_Click(object sender, System.EventArgs e)
