@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using GarvoNia.Chassis.Common;
 using GarvoNia.Chassis.Common.Util;
 using GarvoNia.CrystalControl;
@@ -77,6 +79,29 @@ namespace GarvoNia.Tests
             again.Add("BARO");
             again.CheckForUpdates();
             Assert.Equal(ProductIDs.BARO, Assert.Single(again.FirmwareUpdateList).productID);
+        }
+
+        /// <summary>
+        /// Runs each task on the thread that starts it, so a task ends before it is handed back.
+        /// </summary>
+        class InlineScheduler : TaskScheduler
+        {
+            protected override void QueueTask(Task task) { TryExecuteTask(task); }
+            protected override bool TryExecuteTaskInline(Task task, bool queued) { return TryExecuteTask(task); }
+            protected override IEnumerable<Task> GetScheduledTasks() { return new Task[0]; }
+        }
+
+        [Fact]
+        public void ACheckOrDownloadThatEndsAtOnceIsNotLeftInProgress()
+        {
+            BackgroundUpdateCheck check = new BackgroundUpdateCheck(Scan(_firmware));
+            int completed = 0;
+            check.DownloadComplete += (s, e) => completed++;
+            Task.Factory.StartNew(() => { check.CheckForUpdatesAsync(); check.DownloadAllAsync(); },
+                CancellationToken.None, TaskCreationOptions.None, new InlineScheduler()).Wait();
+            Assert.False(check.CheckForUpdatesInProgress);
+            Assert.False(check.DownloadInProgress);
+            Assert.Equal(1, completed);
         }
 
         [WpfFact]

@@ -138,7 +138,9 @@ namespace GarvoNia.CrystalControl
         public void CheckForUpdatesAsync()
         {
             _cancelUpdateCheck = new CancellationTokenSource();
-            this._task = Task.Factory.StartNew(() => DoUpdateCheck(null));
+            // The field is set before the task starts, so a check that ends at once clears it.
+            this._task = new Task(() => DoUpdateCheck(null));
+            this._task.Start();
         }
 
         public void Cancel()
@@ -577,7 +579,9 @@ namespace GarvoNia.CrystalControl
             if (_taskDownloadAll == null)
             {
                 this._cancelDownload = new CancellationTokenSource();
-                this._taskDownloadAll = Task.Factory.StartNew(() => DownloadAll());
+                // The field is set before the task starts, so a download that ends at once clears it.
+                this._taskDownloadAll = new Task(() => DownloadAll());
+                this._taskDownloadAll.Start();
             }
         }
 
