@@ -59,6 +59,7 @@ namespace GarvoNia.CrystalControl
             this._htProductIDMap.Add("RTD100", ProductIDs.RTD100);
             this._htProductIDMap.Add("MA20", ProductIDs.MA20);
             this._htProductIDMap.Add("BARO", ProductIDs.BARO);
+            this._htProductIDMap.Add("NVA5", ProductIDs.NVA5);
 
             // If firmware changes, check for updates based on new firmware list.
             firmwareManager.FirmwareChanged += new FirmwareManager.FirmwareEventHandler(firmwareManager_FirmwareChanged);
@@ -441,6 +442,8 @@ namespace GarvoNia.CrystalControl
                                     cancelToken.Token.ThrowIfCancellationRequested();
                                     int bytes = stream.Read(buffer, 0, (int)Math.Min(response.ContentLength - (lExistLen - lFirstPos), buffer.Length));
                                     cancelToken.Token.ThrowIfCancellationRequested();
+                                    // A connection closed early ends the read; the length check below fails.
+                                    if (bytes == 0) break;
                                     fileStream.Write(buffer, 0, bytes);
                                     fileStream.Flush();
                                     lExistLen += bytes;
@@ -709,6 +712,8 @@ namespace GarvoNia.CrystalControl
                             {
                                 cancelToken.Token.ThrowIfCancellationRequested();
                                 int bytes = stream.Read(buffer, 0, (int)Math.Min(response.ContentLength - (existLen - firstPos), buffer.Length));
+                                // A connection closed early ends the read; the length check below fails.
+                                if (bytes == 0) break;
                                 fileStream.Write(buffer, 0, bytes);
                                 fileStream.Flush();
                                 existLen += bytes;
@@ -746,6 +751,11 @@ namespace GarvoNia.CrystalControl
                                     File.Delete(filename_tmp);
                                 }
                             }
+                        }
+                        finally
+                        {
+                            // A cancel or other failure leaves the loop by an exception; the temp file is released.
+                            fileStream.Close();
                         }
 
                         // Download successful. Check MD5.
