@@ -229,7 +229,12 @@ namespace GarvoNia.CrystalControl
                         int index = _lbUpdatesAvailable.Items.Add(updateName);
                         _htUpdateList.Add(index, update);
 
-                        _rtbReleaseNotes.AppendText(update.ReleaseNotesRTF);
+                        // The notes are rich text, loaded at the end of those already shown.
+                        if (update.ReleaseNotesRTF.Length > 0)
+                        {
+                            MemoryStream ms = new MemoryStream(ASCIIEncoding.Default.GetBytes(update.ReleaseNotesRTF));
+                            new TextRange(_rtbReleaseNotes.Document.ContentEnd, _rtbReleaseNotes.Document.ContentEnd).Load(ms, DataFormats.Rtf);
+                        }
                     }
                 }
 
