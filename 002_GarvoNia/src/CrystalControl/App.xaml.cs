@@ -168,11 +168,12 @@ namespace GarvoNia.CrystalControl {
                         {
                             string configVersion = vf.Split(Path.DirectorySeparatorChar).Last();
                             
-                            // The first folder seen is always taken; after that a folder is taken
-                            // only if it is not the current version and sorts higher by ordinal.
-                            // Ordinal order is by character, so "10.0" sorts below "9.0".
-                            if (String.IsNullOrWhiteSpace(previousVersion)
-                                || (String.CompareOrdinal(currentVersion, configVersion) != 0 && String.CompareOrdinal(configVersion, previousVersion) > 0))
+                            // A folder is taken only if it is not the current version and its
+                            // version is higher than the one taken so far. Versions compare by
+                            // number, so "10.0" is above "9.0"; a name that is no version throws
+                            // and is skipped.
+                            if (String.CompareOrdinal(currentVersion, configVersion) != 0
+                                && new Version(configVersion) > new Version(previousVersion ?? "0.0"))
                             {
                                 previousVersion = configVersion;
                                 previousVersionPath = vf;
