@@ -299,7 +299,7 @@ namespace GarvoNia.sytaZo
                 }
                 else
                 {
-                    ck.Parent.BackColor = this.Parent.BackColor;
+                    ck.Parent.BackColor = this.BackColor;
                 }
 
                 if (ck == _ckChassis)
@@ -390,6 +390,10 @@ namespace GarvoNia.sytaZo
             {
                 _ckLower.Checked = true;
             }
+            if (_ckBARO.Enabled)
+            {
+                _ckBARO.Checked = true;
+            }
         }
 
         private void _btnCheckNone_Click(object sender, EventArgs e)
@@ -405,6 +409,10 @@ namespace GarvoNia.sytaZo
             if (_ckLower.Enabled)
             {
                 _ckLower.Checked = false;
+            }
+            if (_ckBARO.Enabled)
+            {
+                _ckBARO.Checked = false;
             }
         }
 
@@ -946,7 +954,7 @@ namespace GarvoNia.sytaZo
         {
             if (null != _chassis && ChassisBase.ChassisState.ConnectedUpdating == _chassis.State)
             {
-                e.Cancel = false;
+                e.Cancel = true;
             }
         }
 
