@@ -465,7 +465,11 @@ namespace GarvoNia.CrystalControl
                         }
                     }
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    // The failure is shown before the window closes, so the user knows the wipe did not finish.
+                    CrystalMessageBox.Show(ex.Message, "Wipe Chassis", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                }
                 finally
                 {
                     _commandExecuting = false;
