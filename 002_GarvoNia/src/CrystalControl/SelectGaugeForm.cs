@@ -104,7 +104,10 @@ namespace GarvoNia.CrystalControl
                               //Client may have added ScanEvent in ScanOkay handler
                               _gaugesFound = 0;
                               _chassisManager.ChassisEvent -= _chassisEventHandler;
-                              // Clear removes the panels without disposing them.
+                              // Clear removes the panels without disposing them, so each is
+                              // disposed first with its controls.
+                              for (int i = _panelGauges.Controls.Count - 1; i >= 0; i--)
+                                    _panelGauges.Controls[i].Dispose();
                               _panelGauges.Controls.Clear();
                               _chassisManager.ChassisEvent += _chassisEventHandler;
                               _lblStatus.Text = Properties.Resources.LookingForGauges;
