@@ -102,8 +102,8 @@ namespace GarvoNia.sytaZo.PluginConfig
                 // Editing Password
 
                 UInt32 oldPassword = 0;
-                // The old box is disabled in Load when there is no admin code or no current code;
-                // oldPassword then stays 0.
+                // The old box is disabled in Load when there is no admin code; oldPassword then
+                // stays 0.
                 if (this._tbOldPassword.Enabled)
                 {
                     oldPassword = ConvertToPassword(this._tbOldPassword);
@@ -165,7 +165,7 @@ namespace GarvoNia.sytaZo.PluginConfig
 
         private void ChangePassword_Load(object sender, EventArgs e)
         {
-            if (this._AdminPassword == 0 || Password == 0)
+            if (this._AdminPassword == 0)
             {
                 this._lblOldPassword.Enabled = false;
                 this._tbOldPassword.Enabled = false;

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using GarvoNia.Chassis;
 using GarvoNia.Common;
@@ -101,6 +102,36 @@ namespace GarvoNia.Tests
                     Assert.Equal("Set Password…", change.Text);
                     page.Deinit();
                 }
+            }
+        }
+
+        [Fact]
+        public void AnAdminCodeWithNoCurrentCodeIsAskedForAndTheNewCodeSaved()
+        {
+            using (ChangePassword dialog = new ChangePassword("840001", 0x31323334u, 0))
+            using (ConfigDialogs user = new ConfigDialogs(10000))
+            {
+                // The confirmation; a refusal has no caption.
+                user.Then(Enter("1234", "5678", "_btnOK"))
+                    .Then<CrystalMessageBox>(f => f.DialogResult = DialogResult.OK, f => f.Text == "CrystalControl");
+                Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+                user.AssertDone();
+                Assert.Equal(0x35363738u, dialog.Password);
+            }
+        }
+
+        [Fact]
+        public void ClearingTheScreenListDropsItsSelection()
+        {
+            using (sytaZoScreenListView list = new sytaZoScreenListView())
+            {
+                sytaZoScreenListItem item = new sytaZoScreenListItem();
+                list.Add(item);
+                // Entering an item selects it.
+                typeof(Control).GetMethod("OnEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item, new object[] { EventArgs.Empty });
+                Assert.Same(item, list.SelectedItem);
+                list.Clear();
+                Assert.Null(list.SelectedItem);
             }
         }
 

@@ -195,6 +195,7 @@ public partial class sytaZoScreenListView : UserControl
     /// </summary>
     public void Clear() {
         _panelItems.Controls.Clear();
+        _selectedItem = null;
     }
     public void ScrollControlIntoView(Control activeControl)
     {
