@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using GarvoNia.Chassis;
 using GarvoNia.Chassis.Common.Util;
 using GarvoNia.Common;
+using GarvoNia.Common.Util;
 using GarvoNia.LanroVio.Wizard;
 using GarvoNia.Modules;
 using GarvoNia.Modules.sytaZoModules;
@@ -110,6 +111,45 @@ namespace GarvoNia.Tests
                     Assert.Equal(10 * 1.002 + 0.05, pressure.GetReading(Unit.Units.PSI), 4);
                     page.Deinit();
                 }
+            }
+        }
+
+        [Fact]
+        public void AUnitPickedOverAnUnreadableOffsetIsUndone()
+        {
+            using (Simulator sim = new Simulator())
+            {
+                ModulePressure pressure = (ModulePressure)sim.Connect().GetModule(ModulesytaZo.ModulePosition.Lower);
+                using (EditPressureCalData dialog = new EditPressureCalData(pressure))
+                {
+                    dialog.Show();
+                    Type(dialog, "_tbOffset", "abc");
+                    ComboBox units = Control<ComboBox>(dialog, "_cbOffsetUnits");
+                    units.SelectedIndex = units.SelectedIndex == 0 ? 1 : 0;
+                    // As a user's pick does.
+                    typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(units, new object[] { EventArgs.Empty });
+                    Assert.Equal(dialog.OffsetDisplayUnit, units.SelectedItem);
+                    Assert.Equal("abc", Control<TextBox>(dialog, "_tbOffset").Text);
+                }
+            }
+        }
+
+        [Fact]
+        public void RTDCalibrationTakesADateAboveAnEarlierMinimum()
+        {
+            using (EditRTDCalData dialog = new EditRTDCalData(null))
+            using (ConfigDialogs user = new ConfigDialogs())
+            {
+                dialog.MinCalDate = new DateTime(2005, 1, 1);
+                dialog.CalOn = dialog.CalDue = new DateTime(2006, 1, 1);
+                dialog.UserSpan = 1;
+                dialog.RRef = 500;
+                dialog.Show();
+                string refusal = null;
+                user.Then<CrystalMessageBox>(f => { refusal = f.Text; f.DialogResult = DialogResult.OK; });
+                Control<Button>(dialog, "_btnOK").PerformClick();
+                Assert.Null(refusal);
+                Assert.Equal(DialogResult.OK, dialog.DialogResult);
             }
         }
 

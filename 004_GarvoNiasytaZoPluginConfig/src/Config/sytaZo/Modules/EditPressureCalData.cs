@@ -349,7 +349,8 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules
                     if (modified)
                     {
                         // Typed text is in the previous display unit. If it does not parse, the
-                        // catch below leaves both the text and the unit unchanged.
+                        // catch below leaves the text and the unit unchanged and shows the unit
+                        // again in the combo.
                         dispValue = Convert.ToDouble(_tbOffset.Text);
                         oldDispUnit = _offsetDisplayUnit.Value;
                     }
@@ -365,7 +366,7 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules
                     }
                 }
             }
-            catch { }
+            catch { _cbOffsetUnits.SelectedItem = _offsetDisplayUnit; }
         }
         
         public Unit OffsetDisplayUnit

@@ -17,6 +17,7 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules
             } 
             set 
             { 
+                _dtMinCalDate = value;
                 _dtCalDue.MinDate = value;
                 _dtCalOn.MinDate = value; 
             } 
