@@ -43,14 +43,17 @@ namespace GarvoNia.sytaZo.PluginConfig
                 _wfHost.Child = f;
                 _formsToDeinit.Add(f);
             }
-            // An empty module list leaves the slot panels as they were and only relabels the
-            // header.
+            // An empty module list empties the slot panels and relabels the header.
             if (chassis.Modules.Count == 0)
             {
                 _lblModulesHeader.Content = "No Modules";
+                _spUpper.Children.Clear();
+                _spLower.Children.Clear();
+                _spBARO.Children.Clear();
             }
             else
             {
+                _lblModulesHeader.Content = "Modules";
                 _spUpper.Children.Clear();
                 _spLower.Children.Clear();
                 _spBARO.Children.Clear();
