@@ -95,11 +95,25 @@ namespace GarvoNia.sytaZo.PluginConfig
             {
                 // Every read of this property builds a new bitmap and a new BitmapSource rather
                 // than caching one.
-                System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(Resources.CC_GUI_configure);
-                // IntPtr.Zero means no palette, and Int32Rect.Empty converts the whole bitmap
-                // rather than a sub-rectangle.
-                return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(Resources.CC_GUI_configure))
+                {
+                    IntPtr hBitmap = bitmap.GetHbitmap();
+                    // IntPtr.Zero means no palette, and Int32Rect.Empty converts the whole bitmap
+                    // rather than a sub-rectangle. The BitmapSource holds its own copy, so the
+                    // GDI bitmap is deleted afterwards.
+                    try
+                    {
+                        return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                    }
+                    finally
+                    {
+                        DeleteObject(hBitmap);
+                    }
+                }
             }
         }
+
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
     }
 }
