@@ -465,6 +465,9 @@ namespace GarvoNia.sytaZo.PluginConfig
                 _firmwareManager.FirmwareChanged -= _firmwareEventHandler;
             _firmwareManager = null;
             _firmwareEventHandler = null;
+            if (_chassis != null)
+                foreach ( GarvoNia.Modules.ModuleBase module in _chassis.Modules )
+                    module.LANMEREX_PropertyChanged -= new LANMEREX_PropertyChangedEventHandler( moduleBaro_PropertyChanged );
         }
 
         private void _firmwareManager_FirmwareChanged(object sender, FirmwareManager.FirmwareEventArgs e)
@@ -1030,6 +1033,8 @@ namespace GarvoNia.sytaZo.PluginConfig
             {
                 components.Dispose();
             }
+            if ( disposing )
+                _timerValidate.Dispose();
             base.Dispose( disposing );
         }
 
