@@ -46,6 +46,10 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
 			{
 				components.Dispose();
 			}
+			// A disposed row is no longer polled. It is removed without the lock, as rows are
+			// added: the tick holds the lock while it invokes onto the UI thread, where rows go.
+			if (disposing)
+				_controls.Remove(this);
 			base.Dispose(disposing);
 		}
 
@@ -383,8 +387,8 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
 			get{ return this._value;}
 			private set
 			{
-				if (this._value < this._minimum ||
-					this._value > this._maximum)
+				if (value < this._minimum ||
+					value > this._maximum)
 				{
 					throw new ArgumentOutOfRangeException(string.Format("Value of '{0}' is not valid for 'Value'. 'Value' should be between 'minimum' and 'maximum'.", value));
 				}
@@ -547,19 +551,18 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
 
 		#region IDisposable interface
 		/// <summary>
-		/// This stops the shared timer, which halts polling for every instance, not just this one.
+		/// The shared timer keeps polling the other instances; the control itself is disposed too.
 		/// </summary>
 		void IDisposable.Dispose()
 		{
 			if (this._chassis != null)
 			{
 				this._chassis.ConnectionChanged -= new ConnectionChangedEventHandler(_chassis_ConnectionChanged);
-
-				_timer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
 			}
 
 			this._chassis = null;
 			this._runNumber = -1;
+			this.Dispose();
 		}
 		#endregion
 
@@ -570,6 +573,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
 		{
 			try
 			{
+				_controls.Remove(this);
 				parent.Controls.Remove(runToRemove);
 			}
 			catch
@@ -579,8 +583,8 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
 		private void _chassis_ConnectionChanged(ConnectionChangedEventArgs e)
 		{
 			// The event may arrive on a non-UI thread. Clearing _chassis and _runNumber first
-			// makes CheckRun skip this row. Removal from the parent is then marshalled to the UI
-			// thread.
+			// makes CheckRun skip this row. Removal from the parent and from the polled rows is then
+			// marshalled to the UI thread.
 			if (this._chassis != null && 
 				e.Property == ConnectionState.Disconnected && 
 				this.Parent != null)
@@ -588,8 +592,6 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
 				this._chassis.ConnectionChanged -= new ConnectionChangedEventHandler(_chassis_ConnectionChanged);
 				this._chassis = null;
 				this._runNumber = -1;
-
-				_timer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
 
 				if (this.InvokeRequired == true)
 				{

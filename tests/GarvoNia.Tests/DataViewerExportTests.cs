@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using GarvoNia.Chassis;
 using GarvoNia.Common;
 using GarvoNia.Common.Util;
@@ -108,6 +111,46 @@ namespace GarvoNia.Tests
                 Assert.True(Simulator.WaitFor(() => row.Complete));
                 Assert.Equal("Run Create Time: " + chassis.RunStartTime(Run).ToString("dd-MMM-yy HH:mm:ss") + "  Downloaded 1500 points from chassis", row.ProgressText);
             }
+        }
+
+        static List<DataViewerRunProgress> PolledRows()
+        {
+            return (List<DataViewerRunProgress>)typeof(DataViewerRunProgress).GetField("_controls", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        }
+
+        [Fact]
+        public void ARowDisposedThroughTheInterfaceGoesAndTheOthersKeepBeingPolled()
+        {
+            DataViewerRunProgress disposed = new DataViewerRunProgress(_runs.Chassis, 0);
+            Assert.True(Simulator.WaitFor(() => disposed.Complete));
+            ((IDisposable)disposed).Dispose();
+            Assert.True(disposed.IsDisposed);
+            Assert.DoesNotContain(disposed, PolledRows());
+
+            using (DataViewerRunProgress row = new DataViewerRunProgress(_runs.Chassis, Run))
+                Assert.True(Simulator.WaitFor(() => row.Complete));
+        }
+
+        [Fact]
+        public void ARowWhoseChassisDisconnectsGoesAndTheOthersKeepBeingPolled()
+        {
+            using (Simulator other = new Simulator(3211))
+            {
+                ChassissytaZo lostChassis = other.Connect();
+                lostChassis.MonitorChassis = true;
+                Assert.True(Simulator.WaitFor(() => lostChassis.NumRuns > 0));
+                Panel runsPanel = new Panel();
+                DataViewerRunProgress lost = new DataViewerRunProgress(lostChassis, 0);
+                runsPanel.Controls.Add(lost);
+                Assert.True(Simulator.WaitFor(() => lost.Complete));
+                lostChassis.MonitorChassis = false;
+                lostChassis.Disconnect();
+                Assert.Null(lost.Parent);
+                Assert.DoesNotContain(lost, PolledRows());
+            }
+
+            using (DataViewerRunProgress row = new DataViewerRunProgress(_runs.Chassis, Run))
+                Assert.True(Simulator.WaitFor(() => row.Complete));
         }
 
         [WpfFact]
