@@ -27,6 +27,11 @@ namespace GarvoNia.Tests
 
         public DownloadedRuns()
         {
+            // Run 2's differential (channel 2) and lower average (channel 3) were shown in kPa on
+            // the unit, and the differential was tared at 1.5 PSI.
+            Sim.Chassis.Runs[2].Channels[2].DefaultUnit = (int)Unit.Units.kPa;
+            Sim.Chassis.Runs[2].Channels[2].Tare = 1.5f;
+            Sim.Chassis.Runs[2].Channels[3].DefaultUnit = (int)Unit.Units.kPa;
             Chassis = Sim.Connect();
             ManualResetEvent completed = new ManualResetEvent(false);
             Chassis.UploadEvent += (s, e) =>
@@ -151,6 +156,21 @@ namespace GarvoNia.Tests
 
             using (DataViewerRunProgress row = new DataViewerRunProgress(_runs.Chassis, Run))
                 Assert.True(Simulator.WaitFor(() => row.Complete));
+        }
+
+        [Fact]
+        public void InfoOnlyTareAndAverageAreShownInTheModulesDefaultUnit()
+        {
+            // Traces on the differential and the average channel bring those channels in as
+            // info-only modules, whose tare and average are shown in their default unit, kPa.
+            ChassissytaZo chassis = _runs.Chassis;
+            ExportBase export = new ExportBase(Run, chassis, new GraphModule(GraphModule.Module.Lower, "", 1, 2), new GraphModule(GraphModule.Module.Lower, "", 1, 3),
+                null, Psi, Psi, null, true, true, false, new DataTimeFormat(DataTimeFormat.DataFormat.ElapsedRunTimeMin), chassis.RunStartTime(Run), null, null);
+            export.BuildTags();
+
+            Unit kPa = new Unit(Unit.Units.kPa);
+            Assert.Equal(Unit.Convert(1.5, Psi, kPa), double.Parse((string)export.DictTags["[LowerModuleTare]"].Value), 0.01);
+            Assert.Equal(Unit.Convert(chassis.RunAverage(Run, 3), Psi, kPa), double.Parse((string)export.DictTags["[LowerModuleAverage]"].Value), 0.01);
         }
 
         [WpfFact]

@@ -832,10 +832,9 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
                             {
                                 float rawTare = _chassis.RunTare(_runNumber, moduleInfo.iModuleNumber);
                                 int precision = _chassis.RunModulePrecision(_runNumber, moduleInfo.iModuleNumber, moduleInfo.toUnit);
-                                // The tare here is rounded in its base unit without Unit.Convert,
-                                // but is printed with strPrecision. strPrecision was derived from
-                                // toUnit, the module's default unit.
-                                double tare = Math.Round(rawTare, precision);
+                                // As in the first pass, the tare is converted to toUnit, here the
+                                // module's default unit, and rounded to that unit's precision.
+                                double tare = Math.Round(Unit.Convert(rawTare, moduleInfo.fromUnit, moduleInfo.toUnit), precision);
                                 _dictTags.Add("[" + moduleInfo.strModulePosition + "Tare]", exportFlag == true ? new TagData(tare.ToString(moduleInfo.strPrecision)) : new TagData());
 
                             }
@@ -846,7 +845,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
                             try
                             {
                                 float rawAverage = _chassis.RunAverage(_runNumber, moduleInfo.iModuleNumber);
-                                double average = Math.Round(rawAverage, _chassis.RunModulePrecision(_runNumber, moduleInfo.iModuleNumber, moduleInfo.toUnit));
+                                double average = Math.Round(Unit.Convert(rawAverage, moduleInfo.fromUnit, moduleInfo.toUnit), _chassis.RunModulePrecision(_runNumber, moduleInfo.iModuleNumber, moduleInfo.toUnit));
                                 _dictTags.Add("[" + moduleInfo.strModulePosition + "Average]", exportFlag == true ? new TagData(average.ToString(moduleInfo.strPrecision)) : new TagData());
                             }
                             catch { }
