@@ -329,8 +329,9 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
         }
 
         /// <summary>
-        /// Export thread body. e is either a single export or an ExportHolder for PDF output. The
-        /// wait dialog is always hidden at the end, which also resumes downloads.
+        /// Export thread body. e is either a single export or an ExportHolder for PDF output. An
+        /// export's error is shown, and the wait dialog is always hidden at the end, which also
+        /// resumes downloads.
         /// </summary>
         private void DoExport(object e)
         {
@@ -377,10 +378,22 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
                                 File.Delete(holder._csv.DestinationFullPath);
                         }
                         catch { }
+
+                        try
+                        {
+                            // The empty temp file whose name the PDF's workbook took, then that
+                            // workbook.
+                            File.Delete(Path.ChangeExtension(holder._path, null));
+                            File.Delete(holder._path);
+                        }
+                        catch { }
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                CrystalMessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
             finally
             {
                 HideExportDialogHelper();
@@ -1672,7 +1685,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
                             {
                                 _exportTimer.Stop();
                                 CrystalMessageBox.Show(ref _crystalMessageBox, "The Excel Template file is missing.\nPlease choose a new Excel Template by selecting \"Tools->Settings...\"");                                                                       
-                                _chassis.SuspendDownloads = false;
+                                HideExportDialogHelper();
                                 return;
                             }
 
@@ -1708,7 +1721,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
                                 _exportTimer.Stop();
 
                                 CrystalMessageBox.Show(ref _crystalMessageBox, "The Excel Template file is missing.\nPlease choose a new Excel Template by selecting \"Tools->Settings...\"");                                                                       
-                                _chassis.SuspendDownloads = false;
+                                HideExportDialogHelper();
                                 return;
                             }
 
