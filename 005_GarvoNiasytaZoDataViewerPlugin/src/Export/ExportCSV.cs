@@ -4,6 +4,7 @@ using System.Text;
 using GarvoNia.sytaZo.DataViewerPlugin.Properties;
 using System.IO;
 using System.Drawing;
+using System.Windows.Forms;
 using GarvoNia.Chassis;
 using GarvoNia.Common;
 using GarvoNia.Common.Util;
@@ -36,7 +37,8 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
         public void OldExport()
         {
             BuildTags();
-            // Any exception ends the export silently, and the file may be left partly written.
+            // Any exception ends the export with an error box, and the file may be left partly
+            // written.
             try
             {
                 using (StreamWriter stream = new StreamWriter(this.DestinationFullPath, false))
@@ -48,7 +50,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
                     // Run numbers are zero-based in code and one-based in the file, so run 0 is
                     // written as "Run,1".
                     stream.WriteLine(string.Format("Run,{0}", _runNumber + 1));
-                    stream.WriteLine(string.Format("RunStartTime,{0}", _chassis.RunStartTime(_runNumber).ToString("dd-MMM-yy hh:mm:ss")));
+                    stream.WriteLine(string.Format("RunStartTime,{0}", _chassis.RunStartTime(_runNumber).ToString("dd-MMM-yy HH:mm:ss")));
                     stream.WriteLine(string.Format("RunDuration,{0}", _chassis.RunDuration(_runNumber)));
                     stream.WriteLine(string.Format("RunTag,\"{0}\"", _chassis.RunTag(_runNumber)));
                     // Converts milliseconds to seconds with one decimal in the current culture.
@@ -323,8 +325,9 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
                     }
                 }// close file when done
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                CrystalMessageBox.Show(e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error, _parentSize);
             }
         }
 
@@ -462,8 +465,9 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
 
                 }// close file when done
             }
-            catch
+            catch (Exception e)
             {
+                CrystalMessageBox.Show(e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error, _parentSize);
             }
         }
 
