@@ -339,7 +339,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
                                     {
                                         double ratioBmp = (double)bmp.Width / bmp.Height;
                                         width = shape.Width;
-                                        height = shape.Height / ratioBmp;
+                                        height = shape.Width / ratioBmp;
                                         if (height > shape.Height)
                                         {
                                             height = shape.Height;
@@ -558,7 +558,9 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
                                 }
                                 if (_rightChecked == false)
                                 {
-                                    chartShape.SeriesCollection[1].Delete();
+                                    // With the left series already deleted, the right one is in
+                                    // slot 0.
+                                    chartShape.SeriesCollection[_leftChecked ? 1 : 0].Delete();
                                 }
                             }
                             break;
