@@ -200,17 +200,14 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
             // dialog was not cancelled.
             if (DialogResult ?? true)
             {
-                if (_settings.PropertyValues["PDFKey"].PropertyValue as string == string.Empty)
-                {
-                    _settings.PropertyValues["PDFKey"].PropertyValue = _PDFKey;
-                    _settings.PropertyValues["PDFReason"].PropertyValue = _PDFReason;
-                    _settings.PropertyValues["PDFLocation"].PropertyValue = _PDFLocation;
-                    _settings.PropertyValues["PDFContact"].PropertyValue = _PDFContact;
-                    _settings.PropertyValues["PDFTimeServerEnabled"].PropertyValue = TimeServerEnabled;
-                    _settings.PropertyValues["PDFTimeServerURL"].PropertyValue = TimeServerURL;
-                    _settings.PropertyValues["PDFTimeServerUser"].PropertyValue = TimeServerUser;
-                    _settings.Save();
-                }
+                _settings.PropertyValues["PDFKey"].PropertyValue = _PDFKey;
+                _settings.PropertyValues["PDFReason"].PropertyValue = _PDFReason;
+                _settings.PropertyValues["PDFLocation"].PropertyValue = _PDFLocation;
+                _settings.PropertyValues["PDFContact"].PropertyValue = _PDFContact;
+                _settings.PropertyValues["PDFTimeServerEnabled"].PropertyValue = TimeServerEnabled;
+                _settings.PropertyValues["PDFTimeServerURL"].PropertyValue = TimeServerURL;
+                _settings.PropertyValues["PDFTimeServerUser"].PropertyValue = TimeServerUser;
+                _settings.Save();
 
                 // PasswordBox contents cannot be bound, so the passwords are copied out here and
                 // are readable through the getters only after the dialog closes.
@@ -269,11 +266,12 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
             StringBuilder sb = new StringBuilder(filename);
 
             int len = sb.ToString().Length;
-            while (ft.Width > label.ActualWidth)
+            while (ft.Width > label.ActualWidth && len > 0)
             {
                 // Scale the character budget by how far the text overflows. For 80 characters
                 // drawn 300 wide in a 200-wide label, len becomes 80 / 1.5 = 53, and the loop
-                // repeats until the compacted path fits.
+                // repeats until the compacted path fits or the budget reaches 0, where a label
+                // too narrow for any compacted path keeps the last one.
                 len = (int)(len / (ft.Width/label.ActualWidth));
                 PathCompactPathEx(sb, filename, len, 0);
                 ft = new FormattedText(sb.ToString(), Thread.CurrentThread.CurrentCulture, label.FlowDirection, new Typeface(label.FontFamily, label.FontStyle, label.FontWeight, label.FontStretch), label.FontSize, label.Foreground);
