@@ -10,6 +10,7 @@ using Brush = System.Windows.Media.Brush;
 using Color = System.Windows.Media.Color;
 using Brushes = System.Windows.Media.Brushes;
 using System.Windows.Media.Imaging;
+using System.Runtime.InteropServices;
 
 namespace GarvoNia.sytaZo.DataViewerPlugin
 {
@@ -19,6 +20,9 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
 
         ChassisBase _chassis;
         UserControl _control;
+
+        [DllImport("gdi32.dll")]
+        static extern bool DeleteObject(IntPtr hObject);
 
         #endregion
 
@@ -66,9 +70,20 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
             get 
             { 
                 //Convert Bitmap to ImageSource object
-                System.Drawing.Bitmap bit = new System.Drawing.Bitmap(Resources.CC_GUI_dataviewer);
-                // A new bitmap is converted on every get, so callers may want to keep the result.
-                return Imaging.CreateBitmapSourceFromHBitmap(bit.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                using (System.Drawing.Bitmap bit = new System.Drawing.Bitmap(Resources.CC_GUI_dataviewer))
+                {
+                    IntPtr hBitmap = bit.GetHbitmap();
+                    try
+                    {
+                        // A new bitmap is converted on every get, so callers may want to keep the result.
+                        return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                    }
+                    finally
+                    {
+                        // The BitmapSource holds its own copy of the pixels.
+                        DeleteObject(hBitmap);
+                    }
+                }
             }
         }
 
