@@ -5,7 +5,7 @@ using System.Text;
 namespace GarvoNia.Common
 {
     /// <summary>
-    /// The user32 and shell32 calls the application and its plug-ins make.
+    /// The user32, gdi32 and shell32 calls the application and its plug-ins make.
     /// </summary>
     public static class Win32
     {
@@ -31,6 +31,10 @@ namespace GarvoNia.Common
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
         [return: MarshalAs(UnmanagedType.Bool)]
         public static extern bool AppendMenu(IntPtr hMenu, uint uFlags, int uIDNewItem, string lpNewItem);
+
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool DeleteObject(IntPtr hObject);
 
         /// <summary>
         /// Fills pszPath (at least 260 characters) with the folder's path; returns 0 on success.

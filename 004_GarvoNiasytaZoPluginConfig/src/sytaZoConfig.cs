@@ -107,13 +107,10 @@ namespace GarvoNia.sytaZo.PluginConfig
                     }
                     finally
                     {
-                        DeleteObject(hBitmap);
+                        GarvoNia.Common.Win32.DeleteObject(hBitmap);
                     }
                 }
             }
         }
-
-        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
-        private static extern bool DeleteObject(IntPtr hObject);
     }
 }

@@ -10,7 +10,6 @@ using Brush = System.Windows.Media.Brush;
 using Color = System.Windows.Media.Color;
 using Brushes = System.Windows.Media.Brushes;
 using System.Windows.Media.Imaging;
-using System.Runtime.InteropServices;
 
 namespace GarvoNia.sytaZo.DataViewerPlugin
 {
@@ -20,9 +19,6 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
 
         ChassisBase _chassis;
         UserControl _control;
-
-        [DllImport("gdi32.dll")]
-        static extern bool DeleteObject(IntPtr hObject);
 
         #endregion
 
@@ -81,7 +77,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
                     finally
                     {
                         // The BitmapSource holds its own copy of the pixels.
-                        DeleteObject(hBitmap);
+                        GarvoNia.Common.Win32.DeleteObject(hBitmap);
                     }
                 }
             }
