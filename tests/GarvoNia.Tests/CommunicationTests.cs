@@ -56,6 +56,18 @@ namespace GarvoNia.Tests
                 args.NumReceiveBytesProcessed = args.ReceiveBytes.Length;
                 args.ReplyBytes = text.StartsWith("LINE") ? Encoding.ASCII.GetBytes("ABCDEF\r\n")
                     : text.StartsWith("HALF") ? new byte[] { 0x41, 0x10 } : Encoding.ASCII.GetBytes("AB");
+                if (text.StartsWith("SLOW"))
+                {
+                    args.Broadcast = true;
+                    Task.Run(() =>
+                    {
+                        foreach (string piece in new[] { "CD", "EF", "\r\n" })
+                        {
+                            Thread.Sleep(250);
+                            s.Broadcast(piece);
+                        }
+                    });
+                }
             };
             server.Start();
             CommTCP client = new CommTCP(3291);
@@ -65,6 +77,10 @@ namespace GarvoNia.Tests
                 client.Write("LINE\r\n");
                 Assert.Equal("ABC", client.Read(1, 3));
                 Assert.Equal("DEF", client.Read().Trim());
+
+                // A reply that keeps coming in pieces, each within the timeout, is read whole.
+                client.Write("SLOW\r\n");
+                Assert.Equal("ABCDEF", client.Read().Trim());
 
                 // A frame whose terminator never comes, and a reply shorter than minChars, end at
                 // the read timeout.

@@ -612,6 +612,7 @@ namespace GarvoNia.Common.Communication
                                 hasNewLine = true;
                             resultBytes.Add(valRead);
                         }
+                        queuedCount = _readQ.Count;
                     }
                 }
                 else
