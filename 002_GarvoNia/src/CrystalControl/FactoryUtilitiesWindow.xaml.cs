@@ -406,13 +406,18 @@ namespace GarvoNia.CrystalControl
 
                             // Erase comes before Program, so the whole device is blank when the
                             // diagnostic firmware goes in.
-                            fm.Erase();
+                            FlashMagic.SResults eraseResults = fm.Erase();
                             fm.ProgressChanged += new FlashMagic.CEProgressChangedEventHandler(_fm_ProgressChanged);
-                            fm.Program(brainRescueFile, userToken, false);
+                            results = fm.Program(brainRescueFile, userToken, false);
                             int startAddress = fm.StartAddress >= 0 ? fm.StartAddress : 0x40000200;
                             fm.ProgressChanged -= new FlashMagic.CEProgressChangedEventHandler(_fm_ProgressChanged);
                             fm.Reset(FlashMagic.ResetType.RAM, (UInt32)startAddress);
                             fm.Disconnect();
+                            // A missing hex file or a failed erase comes back as a result, not as an exception.
+                            if (!FlashMagic.Succeeded(eraseResults))
+                                results = eraseResults;
+                            if (!FlashMagic.Succeeded(results))
+                                CrystalMessageBox.Show("The chassis was not wiped (" + results.result + "). " + results.details, "Wipe Chassis", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
 
                             // The wait for the unit is done only for COM port names. Other ports
                             // go straight to the closing continuation.
@@ -463,6 +468,8 @@ namespace GarvoNia.CrystalControl
                                 }
                             }
                         }
+                        else
+                            CrystalMessageBox.Show("The chassis was not wiped (" + results.result + "). " + results.details, "Wipe Chassis", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
                     }
                 }
                 catch (Exception ex)
