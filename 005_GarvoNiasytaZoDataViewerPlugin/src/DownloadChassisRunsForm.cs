@@ -382,8 +382,9 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
                         try
                         {
                             // The empty temp file whose name, with ".xls" added, the PDF's workbook
-                            // took; the workbook itself is the XLS destination deleted above.
+                            // took, then that workbook.
                             File.Delete(Path.ChangeExtension(holder._path, null));
+                            File.Delete(holder._path);
                         }
                         catch { }
                     }
