@@ -33,7 +33,7 @@ namespace GarvoNia.Common.Util
         {
 
             // check if we got a device change message      
-            if (m.Msg == (int)WM_DEVICECHANGE)
+            if (m.Msg == WM_DEVICECHANGE)
             {
                 // Only two event codes are handled; any other wParam falls through to base
                 // processing without raising events.

@@ -57,8 +57,7 @@ namespace GarvoNia.Common.Util
 
                 // Unweighted mean of the part percentages: parts at 50 and 100 give 75 even if
                 // their totals differ. With no parts this is 0/0, which gives NaN.
-                double overall = total / (double)(_htProgress.Count);
-                return overall;
+                return total / _htProgress.Count;
             }
         }
         private Hashtable _htProgress = new Hashtable();

@@ -1,5 +1,4 @@
 using System;
-using ICSharpCode.SharpZipLib.Zip;
 
 namespace GarvoNia.Common.Util
 {
@@ -24,7 +23,7 @@ namespace GarvoNia.Common.Util
             {
                 // Percentage of total, e.g. 25 of 200 gives 12.5. A total of zero yields NaN
                 // rather than an exception.
-                return (double)(_current * 100.0) / (double)_total;
+                return _current * 100.0 / _total;
             }
         }
 
