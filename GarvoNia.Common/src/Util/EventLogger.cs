@@ -92,7 +92,6 @@ namespace GarvoNia.Common.Util
         private void _worker_DoWork(object sender, DoWorkEventArgs e)
         {
             EventLogParams item;
-            Queue<EventLogParams> lckQ;
             try
             {
                 while (true)
@@ -106,7 +105,7 @@ namespace GarvoNia.Common.Util
                         _logEventsAvailable.Reset();
                         // The queue lock is held across each WriteEntry, so callers block while
                         // entries are written.
-                        lock (lckQ = _eventsToLog)
+                        lock (_eventsToLog)
                         {
                             while (_eventsToLog.Count > 0)
                             {
@@ -123,7 +122,7 @@ namespace GarvoNia.Common.Util
                                 }
                                 // Used entries go back to the free queue so later calls reuse them
                                 // instead of allocating.
-                                lock (lckQ = _freeParams)
+                                lock (_freeParams)
                                 {
                                     _freeParams.Enqueue(item);
                                 }
@@ -155,8 +154,7 @@ namespace GarvoNia.Common.Util
         private void LogEvent(string message, EventLogEntryType type, int id, Int16 category)
         {
             EventLogParams item;
-            Queue<EventLogParams> lckQ;
-            lock (lckQ = _freeParams)
+            lock (_freeParams)
             {
                 if (_freeParams.Count > 0)
                 {
@@ -173,7 +171,7 @@ namespace GarvoNia.Common.Util
             item.Type = type;
             item.ID = id;
             item.Category = category;
-            lock (lckQ = _eventsToLog)
+            lock (_eventsToLog)
             {
                 _eventsToLog.Enqueue(item);
             }
