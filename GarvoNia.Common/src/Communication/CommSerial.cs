@@ -436,7 +436,7 @@ namespace GarvoNia.Common.Communication
         {
             bool done = false;
 
-            byte _byteRead = 0;
+            byte byteRead = 0;
 
             LANMEREXStopwatch sw = LANMEREXStopwatch.StartNew();
 
@@ -447,7 +447,7 @@ namespace GarvoNia.Common.Communication
                     // read waiting bytes
                     lock (_receiveQ)
                     {
-                        _byteRead = _receiveQ[0];
+                        byteRead = _receiveQ[0];
 
                         _receiveQ.RemoveAt(0);
                     }
@@ -468,7 +468,7 @@ namespace GarvoNia.Common.Communication
                     }
                 }
             }
-            return _byteRead;
+            return byteRead;
         }
 
         public override string Read()
