@@ -154,7 +154,7 @@ namespace GarvoNia.Common.Util
             return bIsHex;
         }
 
-        public static bool ISHEXZipFile(string strFileName)
+        public static bool IsHEXZipFile(string strFileName)
         {
             bool bIsHex = false;
 
@@ -175,7 +175,7 @@ namespace GarvoNia.Common.Util
 
         public static bool IsHEXFile(string strFileName)
         {
-            return IsHEXTextFile(strFileName) || ISHEXZipFile(strFileName);
+            return IsHEXTextFile(strFileName) || IsHEXZipFile(strFileName);
         }
 
         public bool Read(string strFileName)
@@ -202,7 +202,7 @@ namespace GarvoNia.Common.Util
                     hexFileStream = File.OpenRead(strFileName);
                     uncompressedSize = hexFileStream.Length;
                 }
-                else if (ISHEXZipFile(strFileName))
+                else if (IsHEXZipFile(strFileName))
                 {
                     hexFileStream = OpenFirstHEXEntry(strFileName, out uncompressedSize);
                 }
