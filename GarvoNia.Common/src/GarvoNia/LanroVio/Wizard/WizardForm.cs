@@ -107,8 +107,7 @@ namespace GarvoNia.LanroVio.Wizard
                     return true;
                 }
             }
-            // LButton (1) | Back (8) is 9, which equals Keys.Tab, so this value is Shift+Tab.
-            if (keyData == (Keys.LButton | Keys.Back | Keys.Shift) && !_btnBack.Focused && !_btnNextFinish.Focused
+            if (keyData == (Keys.Tab | Keys.Shift) && !_btnBack.Focused && !_btnNextFinish.Focused
                 && !_btnCancel.Focused && IsBeginControl(_steps[_currentStepNumber].DisplayControl))
             {
                 bool bFoundActiveControl = false;
