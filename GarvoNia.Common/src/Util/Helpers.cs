@@ -313,11 +313,11 @@ namespace GarvoNia.Common.Util
         /// </summary>
         static public void CheckForNumeric(KeyPressEventArgs e, bool bAllowNegative, bool bAllowSeparater, bool bIntegerOnly)
         {
-            NumberFormatInfo neutralNum = CultureInfo.CurrentCulture.NumberFormat;
+            NumberFormatInfo numberFormat = CultureInfo.CurrentCulture.NumberFormat;
 
-            string decimalSep = neutralNum.NumberDecimalSeparator;
-            string groupSep = neutralNum.NumberGroupSeparator;
-            string negativeSign = neutralNum.NegativeSign;
+            string decimalSep = numberFormat.NumberDecimalSeparator;
+            string groupSep = numberFormat.NumberGroupSeparator;
+            string negativeSign = numberFormat.NegativeSign;
 
             string keyInput = e.KeyChar.ToString();
 
