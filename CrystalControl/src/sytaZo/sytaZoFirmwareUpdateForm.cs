@@ -795,7 +795,7 @@ namespace GarvoNia.sytaZo
                 Label lblStatus = (Label)GetPanelControl(panel, "status", typeof(Label));
 
                 // This value is kept when the panel Tag is neither a chassis nor a module.
-                ProductIDs pid = (GarvoNia.Chassis.Common.ProductIDs)(-1);
+                ProductIDs pid = ProductIDs.Unknown;
                 int ver_maj = 0;
                 int ver_min = 0;
                 GarvoNia.Modules.ModuleBase.ModuleFirmwareState state = GarvoNia.Modules.ModuleBase.ModuleFirmwareState.Valid;
