@@ -193,10 +193,10 @@ namespace GarvoNia.CrystalControl
                 // screen.
                 if (Properties.Settings.Default.Location.X != 0 && Properties.Settings.Default.Location.Y != 0)
                 {
-                    var point1 = new Point(Properties.Settings.Default.Location.X, Properties.Settings.Default.Location.Y);
+                    var topLeft = new Point(Properties.Settings.Default.Location.X, Properties.Settings.Default.Location.Y);
                     foreach (Forms.Screen screen in Forms.Screen.AllScreens)
                     {
-                        if (screen.WorkingArea.Contains((int)point1.X, (int)point1.Y))
+                        if (screen.WorkingArea.Contains((int)topLeft.X, (int)topLeft.Y))
                         {
                             topLeftValid = true;
                             break;
@@ -210,13 +210,13 @@ namespace GarvoNia.CrystalControl
                 {
                     // The bottom-right corner is checked as well, so a window whose corner landed
                     // on a since-removed monitor is not restored off screen.
-                    var point2 = new Point(
+                    var bottomRight = new Point(
                         Properties.Settings.Default.Location.X + Properties.Settings.Default.Size.Width,
                         Properties.Settings.Default.Location.Y + Properties.Settings.Default.Size.Height);
 
                     foreach (Forms.Screen screen in Forms.Screen.AllScreens)
                     {
-                        if (screen.WorkingArea.Contains((int)point2.X, (int)point2.Y))
+                        if (screen.WorkingArea.Contains((int)bottomRight.X, (int)bottomRight.Y))
                         {
                             bottomRightValid = true;
                             break;
@@ -487,28 +487,28 @@ namespace GarvoNia.CrystalControl
                     ((ChassissytaZo)this._chassis).MonitorChassis = true;
                 }
 
-                foreach (PluginInfoWPF a in this._pluginManager.Plugins)
+                foreach (PluginInfoWPF plugin in this._pluginManager.Plugins)
                 {
-                    if (a.IPluginWPF.IsCompatible(this._chassis))
+                    if (plugin.IPluginWPF.IsCompatible(this._chassis))
                     {
                         try
                         {
                             // A plugin whose Control does not implement ICrystalPluginUI makes ui
                             // null. The NullReferenceException catch below skips that plugin
                             // without adding a button.
-                            ICrystalPluginUI ui = a.Control as ICrystalPluginUI;
+                            ICrystalPluginUI ui = plugin.Control as ICrystalPluginUI;
                             ui.Init(this._chassis, this.FirmwareManager);
 
                             // Each plugin button is a fresh instance of the hidden template's type
                             // with the template's style. This gives it the Checked handler that
                             // swaps the panel. The Tag carries the PluginInfoWPF that
                             // _pluginChecked reads.
-                            Control b = Activator.CreateInstance(this._cltPlugin.GetType()) as Control;
-                            b.DataContext = a.IPluginWPF;
-                            b.Style = this._cltPlugin.Style;
-                            b.Tag = a;
-                            b.Visibility = Visibility.Visible;
-                            this._spPlugins.Children.Add(b);
+                            Control button = Activator.CreateInstance(this._cltPlugin.GetType()) as Control;
+                            button.DataContext = plugin.IPluginWPF;
+                            button.Style = this._cltPlugin.Style;
+                            button.Tag = plugin;
+                            button.Visibility = Visibility.Visible;
+                            this._spPlugins.Children.Add(button);
                         }
                         catch (NullReferenceException)
                         {
@@ -873,7 +873,7 @@ namespace GarvoNia.CrystalControl
                 // The list is copied with ToList before removing, because removing from Children
                 // while enumerating it would throw. The untagged template button is kept because
                 // its Tag is null.
-                var children = this._spPlugins.Children.OfType<Control>().Cast<Control>().Where(a => a.Tag != null).ToList();
+                var children = this._spPlugins.Children.OfType<Control>().Where(a => a.Tag != null).ToList();
                 foreach (Control plugin in children)
                 {
                     // Deinit is called before the button is removed so each plugin releases the
@@ -988,19 +988,19 @@ namespace GarvoNia.CrystalControl
                 }
                 else if (this._chassis.State != ChassisBase.ChassisState.InUse)
                 {
-                    Forms.DialogResult ret2 = Forms.DialogResult.No;
-                    // The prompt appears only with unsaved edits. With none, ret2 stays No and
+                    Forms.DialogResult ret = Forms.DialogResult.No;
+                    // The prompt appears only with unsaved edits. With none, ret stays No and
                     // ClearChanges is a no-op.
                     if (this._chassis.HasChanges) 
                     {
-                        ret2 = CrystalMessageBox.Show(Properties.Resources.GaugeChangesFirmwareWarning, Properties.Resources.WarningTitle, System.Windows.Forms.MessageBoxButtons.YesNoCancel, System.Windows.Forms.MessageBoxIcon.Question);
+                        ret = CrystalMessageBox.Show(Properties.Resources.GaugeChangesFirmwareWarning, Properties.Resources.WarningTitle, System.Windows.Forms.MessageBoxButtons.YesNoCancel, System.Windows.Forms.MessageBoxIcon.Question);
                     }
 
-                    if (Forms.DialogResult.Yes == ret2)
+                    if (Forms.DialogResult.Yes == ret)
                     {
                         CrystalControlCommands.UpdateGauge.Execute(null, this);
                     }
-                    else if (Forms.DialogResult.No == ret2)
+                    else if (Forms.DialogResult.No == ret)
                     {
                         this._chassis.ClearChanges();
                     }
@@ -1308,21 +1308,21 @@ namespace GarvoNia.CrystalControl
                         ((ChassissytaZo)this._chassis).MonitorChassis = true;
                     }
 
-                    foreach (PluginInfoWPF a in this._pluginManager.Plugins)
+                    foreach (PluginInfoWPF plugin in this._pluginManager.Plugins)
                     {
-                        if (a.IPluginWPF.IsCompatible(this._chassis))
+                        if (plugin.IPluginWPF.IsCompatible(this._chassis))
                         {
                             try
                             {
-                                ICrystalPluginUI ui = a.Control as ICrystalPluginUI;
+                                ICrystalPluginUI ui = plugin.Control as ICrystalPluginUI;
                                 ui.Init(this._chassis, this.FirmwareManager);
 
-                                Control b = Activator.CreateInstance(this._cltPlugin.GetType()) as Control;
-                                b.DataContext = a.IPluginWPF;
-                                b.Style = this._cltPlugin.Style;
-                                b.Tag = a;
-                                b.Visibility = Visibility.Visible;
-                                this._spPlugins.Children.Add(b);
+                                Control button = Activator.CreateInstance(this._cltPlugin.GetType()) as Control;
+                                button.DataContext = plugin.IPluginWPF;
+                                button.Style = this._cltPlugin.Style;
+                                button.Tag = plugin;
+                                button.Visibility = Visibility.Visible;
+                                this._spPlugins.Children.Add(button);
                             }
                             catch (NullReferenceException)
                             {
