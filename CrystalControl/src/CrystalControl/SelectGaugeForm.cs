@@ -344,16 +344,16 @@ namespace GarvoNia.CrystalControl
                                                       // and visibility.
                                                       try
                                                       {
-                                                            ChassissytaZo nVOSContext;
+                                                            ChassissytaZo sytaZoChassis;
                                                             string lblBAROValue;
-                                                            ModulesytaZo barovKModule;
+                                                            ModulesytaZo baroModule;
 
-                                                            nVOSContext = e.Chassis as ChassissytaZo;
+                                                            sytaZoChassis = e.Chassis as ChassissytaZo;
                                                             // Below these firmware and CPLD versions the label
                                                             // is left untouched, so it stays hidden if it was
                                                             // never shown.
-                                                            if (nVOSContext.State == ChassisBase.ChassisState.Ready && nVOSContext.FirmwareVersionMajor >= 9 &&
-                                                                  nVOSContext.CPLDVersion >= 6)
+                                                            if (sytaZoChassis.State == ChassisBase.ChassisState.Ready && sytaZoChassis.FirmwareVersionMajor >= 9 &&
+                                                                  sytaZoChassis.CPLDVersion >= 6)
                                                             {
                                                                   control.Visible = true;
                                                                   lblBAROValue = string.Empty;
@@ -361,15 +361,15 @@ namespace GarvoNia.CrystalControl
                                                                   // "Empty", an unknown module with product ID 999
                                                                   // shows its own model, and an unknown module with
                                                                   // the default BARO ID shows "FW Corrupt".
-                                                                  barovKModule = nVOSContext.GetModule(ModulesytaZo.ModulePosition.Bottom);
-                                                                  if(barovKModule == null)
+                                                                  baroModule = sytaZoChassis.GetModule(ModulesytaZo.ModulePosition.Bottom);
+                                                                  if(baroModule == null)
                                                                         lblBAROValue = "Empty";
-                                                                  else if(barovKModule is ModuleUnknown && (int)barovKModule.ProductID == 999)
-                                                                        lblBAROValue = barovKModule.Model;
-                                                                  else if(barovKModule is ModuleUnknown && barovKModule.ProductID == ProductIDs.DEFAULT_MODULE_BARO)
+                                                                  else if(baroModule is ModuleUnknown && (int)baroModule.ProductID == 999)
+                                                                        lblBAROValue = baroModule.Model;
+                                                                  else if(baroModule is ModuleUnknown && baroModule.ProductID == ProductIDs.DEFAULT_MODULE_BARO)
                                                                         lblBAROValue = "FW Corrupt";
                                                                   else
-                                                                        lblBAROValue = barovKModule.Enabled ? "Enabled" : "Disabled";
+                                                                        lblBAROValue = baroModule.Enabled ? "Enabled" : "Disabled";
                                                                   ((Label)control).Text = String.Format("BARO: {0}", lblBAROValue);
                                                             }
                                                       }
