@@ -162,7 +162,7 @@ namespace GarvoNia.CrystalControl
             get { return _task != null; }
         }
 
-        private void DoUpdateCheck(object foo)
+        private void DoUpdateCheck(object state)
         {
             try
             {
@@ -255,13 +255,13 @@ namespace GarvoNia.CrystalControl
 
                                                 if (found)
                                                 {
-                                                    UpdateInfo e = new UpdateInfo();
-                                                    e.DownloadURL = updateNode.Attributes["DownloadURL"].Value;
-                                                    e.ReleaseName = updateNode.Name;
-                                                    e.productID = updatePID;
-                                                    e.MajorVersion = Convert.ToInt32(updateNode.Attributes["MajorVersion"].Value);
-                                                    e.MinorVersion = Convert.ToInt32(updateNode.Attributes["MinorVersion"].Value);
-                                                    e.MD5 = updateNode.Attributes["MD5"].Value;
+                                                    UpdateInfo update = new UpdateInfo();
+                                                    update.DownloadURL = updateNode.Attributes["DownloadURL"].Value;
+                                                    update.ReleaseName = updateNode.Name;
+                                                    update.productID = updatePID;
+                                                    update.MajorVersion = Convert.ToInt32(updateNode.Attributes["MajorVersion"].Value);
+                                                    update.MinorVersion = Convert.ToInt32(updateNode.Attributes["MinorVersion"].Value);
+                                                    update.MD5 = updateNode.Attributes["MD5"].Value;
 
                                                     _cancelUpdateCheck.Token.ThrowIfCancellationRequested();
 
@@ -270,17 +270,17 @@ namespace GarvoNia.CrystalControl
                                                         // Try and get the release notes.
                                                         response = GetResponse(updateNode.Attributes["ReleaseNotesURL"].Value);
                                                         StreamReader reader = new StreamReader(response.GetResponseStream());
-                                                        e.ReleaseNotesRTF = reader.ReadToEnd();
+                                                        update.ReleaseNotesRTF = reader.ReadToEnd();
                                                         response.Close();
                                                     }
                                                     catch (Exception)
                                                     {
-                                                        e.ReleaseNotesRTF = string.Empty;
+                                                        update.ReleaseNotesRTF = string.Empty;
                                                     }
 
                                                     _cancelUpdateCheck.Token.ThrowIfCancellationRequested();
 
-                                                    this._listFirmware.Add(e);
+                                                    this._listFirmware.Add(update);
                                                 }
                                             }
                                             break;
@@ -302,14 +302,14 @@ namespace GarvoNia.CrystalControl
 
                                                 if (foundUpdate)
                                                 {
-                                                    UpdateInfo e = new UpdateInfo();
-                                                    e.DownloadURL = updateNode.Attributes["DownloadURL"].Value;
-                                                    e.ReleaseName = updateNode.Name;
-                                                    e.productID = updatePID;
-                                                    e.MajorVersion = Convert.ToInt32(updateNode.Attributes["MajorVersion"].Value);
-                                                    e.MinorVersion = Convert.ToInt32(updateNode.Attributes["MinorVersion"].Value);
-                                                    e.PatchVersion = Convert.ToInt32(updateNode.Attributes["PatchVersion"].Value);
-                                                    e.MD5 = updateNode.Attributes["MD5"].Value;
+                                                    UpdateInfo update = new UpdateInfo();
+                                                    update.DownloadURL = updateNode.Attributes["DownloadURL"].Value;
+                                                    update.ReleaseName = updateNode.Name;
+                                                    update.productID = updatePID;
+                                                    update.MajorVersion = Convert.ToInt32(updateNode.Attributes["MajorVersion"].Value);
+                                                    update.MinorVersion = Convert.ToInt32(updateNode.Attributes["MinorVersion"].Value);
+                                                    update.PatchVersion = Convert.ToInt32(updateNode.Attributes["PatchVersion"].Value);
+                                                    update.MD5 = updateNode.Attributes["MD5"].Value;
 
                                                     _cancelUpdateCheck.Token.ThrowIfCancellationRequested();
 
@@ -318,17 +318,17 @@ namespace GarvoNia.CrystalControl
                                                         // Try and get the release notes.
                                                         response = GetResponse(updateNode.Attributes["ReleaseNotesURL"].Value);
                                                         StreamReader reader = new StreamReader(response.GetResponseStream());
-                                                        e.ReleaseNotesRTF = reader.ReadToEnd();
+                                                        update.ReleaseNotesRTF = reader.ReadToEnd();
                                                         response.Close();
                                                     }
                                                     catch (Exception)
                                                     {
-                                                        e.ReleaseNotesRTF = string.Empty;
+                                                        update.ReleaseNotesRTF = string.Empty;
                                                     }
 
                                                     _cancelUpdateCheck.Token.ThrowIfCancellationRequested();
 
-                                                    this._listSoftware.Add(e);
+                                                    this._listSoftware.Add(update);
                                                 }
                                             }
                                             break;
