@@ -18,7 +18,7 @@ namespace GarvoNia.CrystalControl
     public partial class FactoryUtilitiesWindow : Window
     {
         /// <summary>
-        /// Unused by any of the code shown here.
+        /// Not used.
         /// </summary>
         Stopwatch _stopwatch = new Stopwatch();
         /// <summary>
@@ -380,7 +380,7 @@ namespace GarvoNia.CrystalControl
             _progress.Value = 0;
             _lblStatus.Content = String.Empty;
 
-            Task task1 = Task.Factory.StartNew(() =>
+            Task eraseTask = Task.Factory.StartNew(() =>
             {
                 try
                 {
@@ -423,18 +423,18 @@ namespace GarvoNia.CrystalControl
                             // go straight to the closing continuation.
                             if (portName.StartsWith("COM", StringComparison.InvariantCultureIgnoreCase))
                             {
-                                CommSerial d = new CommSerial(portName);
+                                CommSerial port = new CommSerial(portName);
 
                                 try
                                 {
                                     //Open the port for monitoring
-                                    d.BaudRate = 115200;
-                                    if (d.Open())
+                                    port.BaudRate = 115200;
+                                    if (port.Open())
                                     {
                                         // Each read returns within 1.5 s, so the 30 s limit below
                                         // is checked regularly. Timeouts are caught inside the
                                         // loop.
-                                        d.ReadTimeout = 1500;
+                                        port.ReadTimeout = 1500;
                                         Stopwatch sw = new Stopwatch();
                                         sw.Start();
 
@@ -445,25 +445,25 @@ namespace GarvoNia.CrystalControl
                                             try
                                             {
 
-                                                char ch = Convert.ToChar(d.ReadByte());
+                                                char ch = Convert.ToChar(port.ReadByte());
                                                 if (ch == 'X')
                                                 {
                                                     sw.Stop();
                                                     // A pulse of about 10 ms on DTR once the unit
                                                     // reports 'X'.
-                                                    d.DTR = true;
+                                                    port.DTR = true;
                                                     System.Threading.Thread.Sleep(10);
-                                                    d.DTR = false;
+                                                    port.DTR = false;
                                                 }
                                             }
                                             catch { }
                                         }
-                                        d.Close();
+                                        port.Close();
                                     }
                                 }
                                 finally
                                 {
-                                    d.Close();
+                                    port.Close();
                                     this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() => { Close(); })); 
                                 }
                             }
@@ -486,7 +486,7 @@ namespace GarvoNia.CrystalControl
 
             // Runs on the UI thread after the finally has cleared the flag, so Closing does not
             // cancel this close.
-            task1.ContinueWith(( task)=>
+            eraseTask.ContinueWith(( task)=>
                 {
                     Close();
                 }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -522,7 +522,7 @@ namespace GarvoNia.CrystalControl
                 }
                 // Clamps overshoot and rounds. For example, 99.6 shows "99.60" in the label and
                 // 100 on the bar.
-                _progress.Value = Convert.ToInt32(Math.Min(_progress.Maximum, e.ProgressPercentage)); ;
+                _progress.Value = Convert.ToInt32(Math.Min(_progress.Maximum, e.ProgressPercentage));
                 System.Threading.Thread.Sleep(1);
             }
         }
