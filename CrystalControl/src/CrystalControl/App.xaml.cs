@@ -152,8 +152,8 @@ namespace GarvoNia.CrystalControl {
                 currentConfigPath = Path.GetFullPath(currentConfigPath);
 
                 // List all folders under this path.  We do this because we may not know the specific version number.
-                string destConfigFilePath = Path.GetFullPath(currentConfigPath + "\\..");
-                var versionFolders = Directory.EnumerateDirectories(destConfigFilePath, "CrystalControl.*exe*").ToList();
+                string configRootPath = Path.GetFullPath(currentConfigPath + "\\..");
+                var versionFolders = Directory.EnumerateDirectories(configRootPath, "CrystalControl.*exe*").ToList();
 
                 string previousVersion = null;
                 string previousVersionPath = null;
@@ -189,20 +189,20 @@ namespace GarvoNia.CrystalControl {
                     var srcConfigFilePath = previousVersionPath + "\\user.config";
                     // The file is written under the current executable folder but named with the
                     // previous version, which is where Upgrade() looks for it.
-                    var destConfigFilePath2 = currentConfigPath + "\\" + previousVersion + "\\user.config";
+                    var destConfigFilePath = currentConfigPath + "\\" + previousVersion + "\\user.config";
 
                     try
                     {
                         // target user config file does not (but usually will) exist 
-                        if (srcConfigFilePath != destConfigFilePath2)
-                            Directory.CreateDirectory(Path.GetDirectoryName(destConfigFilePath2));
+                        if (srcConfigFilePath != destConfigFilePath)
+                            Directory.CreateDirectory(Path.GetDirectoryName(destConfigFilePath));
 
                         // All lines are read into memory first, so the source is closed before the
                         // target is created, even when both paths are the same file.
                         var srcConfigFileContents = File.ReadLines(srcConfigFilePath).ToList();
 
                         // This is needed for the application namespace change; otherwise, the user settings won't be upgraded.  
-                        using (System.IO.StreamWriter streamDest = File.CreateText(destConfigFilePath2))
+                        using (System.IO.StreamWriter streamDest = File.CreateText(destConfigFilePath))
                             srcConfigFileContents.ForEach(line =>
                             {
                                 // The old settings section name is swapped for the new namespace;
