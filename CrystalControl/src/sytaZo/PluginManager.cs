@@ -39,9 +39,9 @@ namespace GarvoNia.sytaZo
         /// </summary>
         private void LoadPluginsWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            string str = e.Argument as string;
+            string strInterface = e.Argument as string;
             // A non-string argument is ignored silently.
-            if (null != str) Load(str);
+            if (null != strInterface) Load(strInterface);
         }
 
         public void Load(string strInterface)
