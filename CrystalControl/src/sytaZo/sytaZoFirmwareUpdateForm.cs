@@ -718,7 +718,7 @@ namespace GarvoNia.sytaZo
                 if (cb.SelectedItem is FirmwareManager.FirmwareFileInfo)
                 {
                     firmware = (FirmwareManager.FirmwareFileInfo)cb.SelectedItem;
-                    _toolTip.SetToolTip(cb, ((FirmwareManager.FirmwareFileInfo)cb.SelectedItem).FileName);
+                    _toolTip.SetToolTip(cb, firmware.FileName);
                 }
 
                 //chassis
