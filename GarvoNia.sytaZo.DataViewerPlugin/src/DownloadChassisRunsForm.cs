@@ -701,9 +701,9 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
                     Point ptLocation = new Point(0, 0);
                     // Rows are stacked newest first. With three runs, run 2 is at the top with tab
                     // index 0, and run 0 is at the bottom with tab index 2.
-                    for (int iTabIndex = _runUIElements.Count - 1, tabIndex = 0; iTabIndex >= 0; iTabIndex--, tabIndex++)
+                    for (int iRunIndex = _runUIElements.Count - 1, tabIndex = 0; iRunIndex >= 0; iRunIndex--, tabIndex++)
                     {
-                        DataViewerRunProgress uiElement = _runUIElements[iTabIndex];
+                        DataViewerRunProgress uiElement = _runUIElements[iRunIndex];
 
                         uiElement.Location = new Point(uiElement.Margin.Left, ptLocation.Y + uiElement.Margin.Top);
                         ptLocation.Y = uiElement.Bottom + uiElement.Margin.Bottom;
@@ -1017,11 +1017,11 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
                     {
                         // The barometric module is kept on the export checkbox's Tag, where
                         // _ckExportBARO_CheckedChanged reads it for its unit list.
-                        GraphModule newDtaModule = new GraphModule(GraphModule.Module.BARO, _chassis.RunModuleModel(runNumber, i), iPosition, i);
+                        GraphModule baroModule = new GraphModule(GraphModule.Module.BARO, _chassis.RunModuleModel(runNumber, i), iPosition, i);
                         _ckExportBARO.Enabled = true;
                         _cbBaroUnits.Enabled = true;
-                        _ckExportBARO.Tag = newDtaModule;
-                        _runGraphTypesList.Add(newDtaModule);
+                        _ckExportBARO.Tag = baroModule;
+                        _runGraphTypesList.Add(baroModule);
                     }
                     else if (iPosition == 1)
                         _runGraphTypesList.Add(new GraphModule(GraphModule.Module.Lower, _chassis.RunModuleModel(runNumber, i), iPosition, i));
@@ -1105,10 +1105,10 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
                 }
                 else if (lastRightModule == null && _runGraphTypesList.Count > 0)
                 {
-                    int indexInst1_channel = _runGraphTypesList.IndexOf(lastLeftModule);
+                    int leftIndex = _runGraphTypesList.IndexOf(lastLeftModule);
                     for (int compIndex = 0; compIndex < _runGraphTypesList.Count; compIndex++)
                     {
-                        if (compIndex != indexInst1_channel)
+                        if (compIndex != leftIndex)
                         {
                             lastRightModule = _runGraphTypesList[compIndex];
                             break;
@@ -1267,13 +1267,13 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
                 try
                 {
                     DateTime dtPoint = DateTime.FromOADate(val);                
-                    int smaplePeriodMS = _chassis.RunSampleFrequency((int)_zedGraph.Tag) ;
+                    int samplePeriodMS = _chassis.RunSampleFrequency((int)_zedGraph.Tag) ;
                     // RunSampleFrequency is used here as a sample period in milliseconds. On the
                     // DateAsOrdinal axis val is a point ordinal starting at 1, so one period is
                     // subtracted to make the first point read zero. With a period of 100 ms and
                     // val 11, that is 1.1 s minus 0.1 s, labelled "1.0" in the seconds format.
-                    long sampleTick = (long)(1.0 / (1000.0/smaplePeriodMS)  * 10000000.0);
-                    long labelTick = (long)(val / (1000.0/ smaplePeriodMS) * 10000000.0);
+                    long sampleTick = (long)(1.0 / (1000.0/samplePeriodMS)  * 10000000.0);
+                    long labelTick = (long)(val / (1000.0/ samplePeriodMS) * 10000000.0);
                     TimeSpan dtStartDelta = new TimeSpan(labelTick - sampleTick);
                     switch (_dataTimeFormat.Format)
                     {
@@ -2460,12 +2460,12 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
                 ComboBox selectedCombo = sender as ComboBox;
                 GraphModule selectedModule = selectedCombo.SelectedItem as GraphModule;
                 bool bSwapped = false;
-                ComboBox otherUnitCombo;
+                ComboBox thisUnitCombo;
 
                 if (selectedCombo == _cbLeftModule)
                 {
                     _leftModule = selectedModule;
-                    otherUnitCombo = _cbLeftModuleUnit;
+                    thisUnitCombo = _cbLeftModuleUnit;
                     if (_leftModuleLine != null)
                     {
                         if (_rightModuleLine != null && _rightModuleLine.Tag != null)
@@ -2520,7 +2520,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
                 else
                 {
                     _rightModule = selectedModule;
-                    otherUnitCombo = _cbRightModuleUnit;
+                    thisUnitCombo = _cbRightModuleUnit;
                     if (_rightModuleLine != null)
                     {
                         if (_leftModuleLine != null && _leftModuleLine.Tag != null)
@@ -2572,12 +2572,12 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
                 // unit is kept when offered again, otherwise the module's default is used.
                 if (!_bAlreadyInSwap && !bSwapped)
                 {
-                    Unit lastSelectedUnit = otherUnitCombo.SelectedItem as Unit;
+                    Unit lastSelectedUnit = thisUnitCombo.SelectedItem as Unit;
                     List<Unit> availableUnits = _chassis.RunAvailableUnits((int)_zedGraph.Tag, selectedModule.ModuleNumber);
-                    otherUnitCombo.DataSource = availableUnits;
+                    thisUnitCombo.DataSource = availableUnits;
                     if(lastSelectedUnit == null)
                         lastSelectedUnit = _chassis.RunDefaultUnit((int)_zedGraph.Tag, selectedModule.ModuleNumber);
-                    otherUnitCombo.SelectedItem = lastSelectedUnit;
+                    thisUnitCombo.SelectedItem = lastSelectedUnit;
                 }
             }
             catch (Exception)
@@ -2749,10 +2749,10 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
         /// Flags are checked in priority order and only the first match is reported; with no match,
         /// no message appears.
         /// </summary>
-        private void DisplayRecordingErrorMessage(bool recordingRequestion, ChassissytaZo.RecordRequestResult reply)
+        private void DisplayRecordingErrorMessage(bool requestRecord, ChassissytaZo.RecordRequestResult reply)
         {
             string title = Resources.RecordingErrorTitle;
-            string msg = recordingRequestion ? Resources.StartRecordingErrorMsg : Resources.StopRecordingErrorMsg;
+            string msg = requestRecord ? Resources.StartRecordingErrorMsg : Resources.StopRecordingErrorMsg;
 
             // Add new line and blank line after opening line
             msg += "\n" + "\n";
@@ -2761,11 +2761,11 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
             {
                 msg += Resources.RecordingErrorMessageUnknown;
             }
-            else if (reply.HasFlag(ChassissytaZo.RecordRequestResult.IsRecording) && recordingRequestion == true)
+            else if (reply.HasFlag(ChassissytaZo.RecordRequestResult.IsRecording) && requestRecord == true)
             {
                 msg += Resources.RecordingErrorRecording;
             }
-            else if (!reply.HasFlag(ChassissytaZo.RecordRequestResult.IsRecording) && recordingRequestion == false)
+            else if (!reply.HasFlag(ChassissytaZo.RecordRequestResult.IsRecording) && requestRecord == false)
             {
                 msg += Resources.RecordingErrorNotRecording;
             }
