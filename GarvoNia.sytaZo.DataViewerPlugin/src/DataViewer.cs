@@ -42,12 +42,12 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
 
         public bool IsCompatible(ChassisBase chassis)
         {
-            var flag = false;
+            var compatible = false;
             // Only an sytaZo chassis can host this plugin; any other chassis type, or null,
             // returns false.
             if (chassis is ChassissytaZo)
-                flag = true;
-            return flag;
+                compatible = true;
+            return compatible;
         }
 
         /// <summary>
