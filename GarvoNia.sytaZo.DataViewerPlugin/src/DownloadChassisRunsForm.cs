@@ -1611,7 +1611,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
             }
             catch (Exception)
             {
-                _chassis.SuspendDownloads = false; ;
+                _chassis.SuspendDownloads = false;
             }
         }
         private delegate void HideExportDialogDelegate();

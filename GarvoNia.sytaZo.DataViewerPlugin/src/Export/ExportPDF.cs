@@ -134,7 +134,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
 
                 // This flag gates the save: it becomes true only after a certificate and signature
                 // have been built, or at once when no signing was requested.
-                bool signed = false; ;
+                bool signed = false;
 
                 if (this._bSigned)
                 {

@@ -248,7 +248,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
 										{
 											// Non-raw values are rounded to the module precision,
 											// and raw values are stored at float precision.
-											resultValue = Math.Round(resultValue, (int)precision);
+											resultValue = Math.Round(resultValue, precision);
 											worksheet.Cells[rowIndex, dataStart.Column + scale].Value = resultValue;
 										}
                                         worksheet.Cells[rowIndex, dataStart.Column + scale].NumberFormat = numberFormat;
@@ -323,8 +323,8 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
 
                                 // The border is removed while the image is taken and restored
                                 // after the picture is placed.
-                                System.Windows.Forms.BorderStyle bs = ((System.Windows.Forms.UserControl)_zedGraph).BorderStyle;
-                                ((System.Windows.Forms.UserControl)_zedGraph).BorderStyle = System.Windows.Forms.BorderStyle.None;
+                                System.Windows.Forms.BorderStyle bs = _zedGraph.BorderStyle;
+                                _zedGraph.BorderStyle = System.Windows.Forms.BorderStyle.None;
 
                                 double height = bmp.Height;
                                 double width = bmp.Width;
@@ -386,7 +386,7 @@ namespace GarvoNia.sytaZo.DataViewerPlugin.Export
                                 // delete chart
                                 shape.Delete();
 
-                                ((System.Windows.Forms.UserControl)_zedGraph).BorderStyle = bs;
+                                _zedGraph.BorderStyle = bs;
                             }
                             else
                             {
