@@ -6,9 +6,6 @@ using System.Windows.Controls;
 using GarvoNia.sytaZo.Plugin;
 using GarvoNia.Chassis;
 using GarvoNia.sytaZo.DataViewerPlugin.Properties;
-using Brush = System.Windows.Media.Brush;
-using Color = System.Windows.Media.Color;
-using Brushes = System.Windows.Media.Brushes;
 using System.Windows.Media.Imaging;
 
 namespace GarvoNia.sytaZo.DataViewerPlugin

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using System.Linq;
 using GarvoNia.Chassis;
 using GarvoNia.sytaZo.DataViewerPlugin.Properties;
-using Brushes = System.Windows.Media.Brushes;
 using GarvoNia.Common.Util.WPF;
 using GarvoNia.Common.Util;
 using System.ComponentModel;
