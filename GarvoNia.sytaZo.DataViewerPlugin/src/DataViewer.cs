@@ -6,9 +6,6 @@ using System.Windows.Controls;
 using GarvoNia.sytaZo.Plugin;
 using GarvoNia.Chassis;
 using GarvoNia.sytaZo.DataViewerPlugin.Properties;
-using Brush = System.Windows.Media.Brush;
-using Color = System.Windows.Media.Color;
-using Brushes = System.Windows.Media.Brushes;
 using System.Windows.Media.Imaging;
 
 namespace GarvoNia.sytaZo.DataViewerPlugin
@@ -42,12 +39,12 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
 
         public bool IsCompatible(ChassisBase chassis)
         {
-            var flag = false;
+            var compatible = false;
             // Only an sytaZo chassis can host this plugin; any other chassis type, or null,
             // returns false.
             if (chassis is ChassissytaZo)
-                flag = true;
-            return flag;
+                compatible = true;
+            return compatible;
         }
 
         /// <summary>
