@@ -530,15 +530,15 @@ namespace GarvoNia.sytaZo.PluginConfig
                 _timerUpdate.Enabled = false;
                 _takeReadingTimer.Enabled = false;
                 --_numClosedWarnings;
-                DialogResult x = CrystalMessageBox.Show(Properties.Resources.DidYouConnectGroundToSwitch, this.Text, MessageBoxButtons.YesNoCancel);
+                DialogResult answer = CrystalMessageBox.Show(Properties.Resources.DidYouConnectGroundToSwitch, this.Text, MessageBoxButtons.YesNoCancel);
                 // Yes means the user did wire the switch but no drop was seen, so calibration
                 // fails.
-                if (x == DialogResult.Yes)
+                if (answer == DialogResult.Yes)
                 {
                     CrystalMessageBox.Show(Properties.Resources.DidNotCalibrate);
                     this.DialogResult = DialogResult.Cancel;
                 }
-                else if (x == DialogResult.No)
+                else if (answer == DialogResult.No)
                 {
                     // No restarts the wait and both reading timers for another full interval.
                     _timerWaitingForSwitchClose.Enabled = true;
