@@ -201,8 +201,7 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules
         {
             if (_tbOffset.CausesValidation)
             {
-                // Assumes the module is a ModulesytaZo; the cast throws otherwise.
-                int precision = ((ModulesytaZo)_module).GetPrecision(_offsetDisplayUnit.Value);
+                int precision = _module.GetPrecision(_offsetDisplayUnit.Value);
                 double minVal = Math.Round(Unit.Convert(MinOffset, Unit.Units.PSIG, _offsetDisplayUnit.Value), precision);
                 // The limits and the entry are rounded to the unit's display precision. With
                 // precision 2 in PSIG, 1.004 rounds to 1.00 and passes a maximum of 1.00.
@@ -322,7 +321,7 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules
                     float userOffsetToDisplay = (float)Unit.Convert(_userOffset,
                         Unit.Units.PSIG, selectedDispUnit.Value);
                     _tbOffset.Text = userOffsetToDisplay.ToString("f"
-                        + ((ModulesytaZo)_module).GetPrecision(selectedDispUnit.Value).ToString());
+                        + _module.GetPrecision(selectedDispUnit.Value).ToString());
                 }
                 if (f.Properties.ContainsKey("Userspan"))
                 {
@@ -356,7 +355,7 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules
                     }
                     dispValue = Unit.Convert(dispValue, oldDispUnit, newDispUnit);
                     _tbOffset.Text = dispValue.ToString("f" + 
-                        ((ModulesytaZo)_module).GetPrecision(newDispUnit).ToString());
+                        _module.GetPrecision(newDispUnit).ToString());
                     // This must be updated before the next line, which converts back to PSIG using
                     // the new unit.
                     _offsetDisplayUnit = (Unit)_cbOffsetUnits.SelectedItem;
@@ -390,7 +389,7 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules
             _tbUserspan.Text = _module.UserSpan.ToString("f5");
             _tbOffset.Text = Unit.Convert(_userOffset, Unit.Units.PSIG,
                 _offsetDisplayUnit.Value).ToString("f" +
-                ((ModulesytaZo)_module).GetPrecision(_offsetDisplayUnit.Value).ToString());
+                _module.GetPrecision(_offsetDisplayUnit.Value).ToString());
             // The combo binds to its own copy of the module's enabled units.
             List<Unit> enabledUnits = new List<Unit>(_module.EnabledUnits);
             _cbOffsetUnits.DataSource = enabledUnits;
