@@ -104,7 +104,7 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules.WizardBAROCalibrati
             // OnePoint reads Values[0] and TwoPoint reads Values[0] and Values[1], so the list
             // must hold at least that many points. SortedList keeps Values in ascending key order.
             ModuleBARO mod = WizardProps["Module"] as ModuleBARO;
-            WizardBAROChooseMethod.BAROCalMode calMode = (WizardBAROChooseMethod.BAROCalMode)WizardProps["BAROCalMode"];
+            WizardBAROChooseMethod.BAROCalMode calMode = (WizardBAROChooseMethod.BAROCalMode)WizardProps[WizardBAROChooseMethod.kCalMode];
             SortedList<double, WizardPressureCalibrationSetPoint.SetPoint> data = WizardProps["DataPoints"] as SortedList<double, WizardPressureCalibrationSetPoint.SetPoint>;
 
             switch (calMode)

@@ -36,7 +36,7 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules.WizardBAROCalibrati
 				{
 					// A missing key or a value of another type lands in the empty catch, so the
 					// step falls back to treating the mode as TwoPoint.
-					calMode = (WizardBAROChooseMethod.BAROCalMode)WizardProps["BAROCalMode"];
+					calMode = (WizardBAROChooseMethod.BAROCalMode)WizardProps[WizardBAROChooseMethod.kCalMode];
 				}
 				catch (Exception) { }
 
@@ -54,8 +54,8 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules.WizardBAROCalibrati
 
 			// The type check keeps a missing or mistyped entry from throwing; such a value leaves
 			// the title set for TwoPoint.
-			if (WizardProps["BAROCalMode"] is WizardBAROChooseMethod.BAROCalMode)
-				calMode = (WizardBAROChooseMethod.BAROCalMode)WizardProps["BAROCalMode"];
+			if (WizardProps[WizardBAROChooseMethod.kCalMode] is WizardBAROChooseMethod.BAROCalMode)
+				calMode = (WizardBAROChooseMethod.BAROCalMode)WizardProps[WizardBAROChooseMethod.kCalMode];
 
 			switch (calMode)
 			{
