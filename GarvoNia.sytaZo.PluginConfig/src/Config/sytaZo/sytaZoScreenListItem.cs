@@ -275,13 +275,13 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo
             pts4[1].Y = (ClientRectangle.Bottom - _kArcRadius) - 1;
             _borderPath.Reset();
 
-            _borderPath.AddArc(0, 0, 8, 8, 180, 90);
+            _borderPath.AddArc(0, 0, _kWidth, _kWidth, 180, 90);
             _borderPath.AddLine(pts1[0], pts1[1]);
-            _borderPath.AddArc(ClientRectangle.Right - 8 - 1, ClientRectangle.Top, 8, 8, 270, 90);
+            _borderPath.AddArc(ClientRectangle.Right - _kWidth - 1, ClientRectangle.Top, _kWidth, _kWidth, 270, 90);
             _borderPath.AddLine(pts4[0], pts4[1]);
-            _borderPath.AddArc(ClientRectangle.Right - 8 - 1, ClientRectangle.Bottom - 8 - 1, 8, 8, 0, 90);
+            _borderPath.AddArc(ClientRectangle.Right - _kWidth - 1, ClientRectangle.Bottom - _kWidth - 1, _kWidth, _kWidth, 0, 90);
             _borderPath.AddLine(pts2[0], pts2[0]);
-            _borderPath.AddArc(0, ClientRectangle.Bottom - 8 - 1, 8, 8, 90, 90);
+            _borderPath.AddArc(0, ClientRectangle.Bottom - _kWidth - 1, _kWidth, _kWidth, 90, 90);
             _borderPath.AddLine(pts3[0], pts3[1]);
 
             _gradientBrushChecked = new LinearGradientBrush(ClientRectangle, Color.FromArgb(240, 240, 240), Color.FromArgb(145, 180, 219), 80);
