@@ -58,10 +58,10 @@ namespace GarvoNia.sytaZo.PluginConfig
                 _spLower.Children.Clear();
                 _spBARO.Children.Clear();
                 // iterate through chassis' configured modules
-                foreach (ModulesytaZo pc in chassis.Modules)
+                foreach (ModulesytaZo module in chassis.Modules)
                 {
                     ConfigModuleForm form = null;
-                    switch (pc.Type)
+                    switch (module.Type)
                     {
                         case ModuleBase.ModuleTypes.PressureModule:
                             form = new ConfigPressureForm();
@@ -88,7 +88,7 @@ namespace GarvoNia.sytaZo.PluginConfig
                         // The form is recorded before Init so that Deinit still reaches it if Init
                         // throws partway.
                         _formsToDeinit.Add(form);
-                        form.Init(pc, firmwareManager);
+                        form.Init(module, firmwareManager);
                         form.TopLevel = false;
                         System.Windows.Controls.Control c;
                         // Creating a new instance of the same type as _btnPlatform and copying its
@@ -96,12 +96,12 @@ namespace GarvoNia.sytaZo.PluginConfig
                         // Checked handler, so module buttons and the chassis button stay mutually
                         // exclusive.
                         c = Activator.CreateInstance(_btnPlatform.GetType()) as System.Windows.Controls.Control;
-                        c.DataContext = pc;
+                        c.DataContext = module;
                         c.Style = _btnPlatform.Style;
                         // The form is stored in Tag so _btnConfig_Checked can swap it into the
                         // host when this button is selected.
                         c.Tag = form;
-                        switch (pc.Position)
+                        switch (module.Position)
                         {
                             case ModulesytaZo.ModulePosition.Front:
                                 _spUpper.Children.Add(c);
