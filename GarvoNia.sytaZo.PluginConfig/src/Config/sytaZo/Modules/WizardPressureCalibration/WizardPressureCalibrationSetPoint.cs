@@ -126,11 +126,11 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules.WizardPressureCalib
             // The applied text is checked first, and the indicated text only if that passes, so
             // one message shows at a time. A FormatException cancels the step and selects the bad
             // field.
-            double dbl = 0;
+            double appliedPressure = 0;
 
             try
             {
-                dbl = Convert.ToDouble(_tbApplied.Text);
+                appliedPressure = Convert.ToDouble(_tbApplied.Text);
             }
             catch (FormatException ex)
             {
