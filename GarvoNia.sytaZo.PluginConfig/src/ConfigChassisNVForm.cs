@@ -682,7 +682,6 @@ namespace GarvoNia.sytaZo.PluginConfig
 
                 _tbLoggingInterval.Enabled = true;
                 _lblCustomIntervalFormat.Enabled = true;
-                _lblCustomIntervalFormat.Enabled = true;
                 _lblLoggingInterval.Text = Resources.Custom;
                 // The textbox is enabled now, so ValidateChildren runs its Validating and
                 // Validated handlers. Valid custom text is applied to the chassis at once; invalid

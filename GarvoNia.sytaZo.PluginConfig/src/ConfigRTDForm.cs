@@ -828,7 +828,6 @@ namespace GarvoNia.sytaZo.PluginConfig
             form.UserSpan = _module.UserSpan;
             // Matches Init, which removes the reference-resistance labels from this page.
             form.ShowRRef = false;
-            form.ShowRRef = false;
             // Module values are changed only when the dialog is confirmed. Cancel leaves
             // everything as it was.
             if (form.ShowDialog() == DialogResult.OK)
