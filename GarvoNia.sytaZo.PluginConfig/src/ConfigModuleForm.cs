@@ -8,7 +8,6 @@ using GarvoNia.Common.Util;
 using GarvoNia.Modules.sytaZoModules;
 using GarvoNia.sytaZo.Plugin;
 using GarvoNia.sytaZo.PluginConfig.Properties;
-using GarvoNia.sytaZo.PluginConfig;
 using System.Windows.Forms.Integration;
 using System.Timers;
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using GarvoNia.sytaZo;
-using GarvoNia.sytaZo.PluginConfig;
 using GarvoNia.Common;
 using GarvoNia.Common.Util;
 using GarvoNia.Modules;
