@@ -22,7 +22,7 @@ namespace GarvoNia.sytaZo.PluginConfig.Config.sytaZo.Modules
 {
     /// <summary>
 
-    /// EditMA20Cal="EditMA20CalData" form ... used to edit mA20 calibration information
+    /// EditMA20CalData form ... used to edit mA20 calibration information
 
     /// </summary>
 
