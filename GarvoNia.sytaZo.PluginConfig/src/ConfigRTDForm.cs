@@ -748,8 +748,8 @@ namespace GarvoNia.sytaZo.PluginConfig
                 // Cancel is set first so that any parse failure keeps focus in the box. Only a
                 // value in the inclusive range 95 to 105 clears it.
                 e.Cancel = true;
-                float temp = Convert.ToSingle(_tbIcePoint.Text);
-                if (temp < 95 || temp > 105)
+                float icePoint = Convert.ToSingle(_tbIcePoint.Text);
+                if (icePoint < 95 || icePoint > 105)
                     throw new FormatException();
                 else
                     e.Cancel = false;
