@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using GarvoNia.sytaZo;
-using GarvoNia.sytaZo.PluginConfig;
 using GarvoNia.Common;
 using GarvoNia.Common.Util;
 using GarvoNia.Modules;
@@ -530,15 +528,15 @@ namespace GarvoNia.sytaZo.PluginConfig
                 _timerUpdate.Enabled = false;
                 _takeReadingTimer.Enabled = false;
                 --_numClosedWarnings;
-                DialogResult x = CrystalMessageBox.Show(Properties.Resources.DidYouConnectGroundToSwitch, this.Text, MessageBoxButtons.YesNoCancel);
+                DialogResult answer = CrystalMessageBox.Show(Properties.Resources.DidYouConnectGroundToSwitch, this.Text, MessageBoxButtons.YesNoCancel);
                 // Yes means the user did wire the switch but no drop was seen, so calibration
                 // fails.
-                if (x == DialogResult.Yes)
+                if (answer == DialogResult.Yes)
                 {
                     CrystalMessageBox.Show(Properties.Resources.DidNotCalibrate);
                     this.DialogResult = DialogResult.Cancel;
                 }
-                else if (x == DialogResult.No)
+                else if (answer == DialogResult.No)
                 {
                     // No restarts the wait and both reading timers for another full interval.
                     _timerWaitingForSwitchClose.Enabled = true;
