@@ -1,6 +1,7 @@
 // Stand-in for SpreadsheetGear's chart interfaces and SpreadsheetGear.Drawing.Color (commercial).
 // NPOI cannot edit the charts of an .xls workbook, so no shape of the stand-in has a chart and
-// these interfaces have no implementation; they hold what 005's Excel export sets on a chart.
+// these interfaces have no implementation; they hold what the data viewer's Excel export sets on
+// a chart.
 namespace SpreadsheetGear.Charts
 {
     public enum AxisGroup
