@@ -151,7 +151,8 @@ namespace GarvoNia.sytaZo.DataViewerPlugin
 			// on first use, and the timer first fires at once, then every 333 ms.
 			if (_timer == null)
 			{
-				_timer = new System.Threading.Timer(new System.Threading.TimerCallback(DataViewerRunProgress.CheckRunTick), null, 0, 333);
+				_timer = new System.Threading.Timer(new System.Threading.TimerCallback(DataViewerRunProgress.CheckRunTick), null, System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
+				_timer.Change(0, 333);
 			}
 
 			if (_controls == null)
